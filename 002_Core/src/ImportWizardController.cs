@@ -80,6 +80,8 @@ namespace Core
             configEngine.configFolder = configurationFolderPath;
             if(message == "")
             {
+                // The first page lists the folder on Load, so it must exist by then.
+                Directory.CreateDirectory(configurationFolderPath);
                 WizardForm main = new WizardForm();
                 wizardResult = main.ShowDialog();
             }
@@ -172,17 +174,17 @@ namespace Core
             points = new List<ExtendedPoint>();
             DataTable fileData = columnFormat.GetDataTable();
             int xCol = -1;
-            // Only the last character of the stored column name is read, minus one: "Col. 3"
-            // becomes index 2. A null name leaves the column unmapped at -1.
-            if (currentConfiguration.XColumn != null) xCol = Convert.ToInt32(currentConfiguration.XColumn.Substring(currentConfiguration.XColumn.Length - 1, 1)) - 1;
+            // The number after the last space of the stored column name, minus one: "Col. 3"
+            // becomes index 2, "Col. 12" index 11. A null name leaves the column unmapped at -1.
+            if (currentConfiguration.XColumn != null) xCol = Convert.ToInt32(currentConfiguration.XColumn.Substring(currentConfiguration.XColumn.LastIndexOf(' ') + 1)) - 1;
             int yCol = -1;
-            if(currentConfiguration.YColumn != null) yCol= Convert.ToInt32(currentConfiguration.YColumn.Substring(currentConfiguration.YColumn.Length - 1, 1)) - 1;
+            if(currentConfiguration.YColumn != null) yCol= Convert.ToInt32(currentConfiguration.YColumn.Substring(currentConfiguration.YColumn.LastIndexOf(' ') + 1)) - 1;
             int zCol = -1;
-            if(currentConfiguration.ZColumn != null) zCol = Convert.ToInt32(currentConfiguration.ZColumn.Substring(currentConfiguration.ZColumn.Length - 1, 1)) - 1;
+            if(currentConfiguration.ZColumn != null) zCol = Convert.ToInt32(currentConfiguration.ZColumn.Substring(currentConfiguration.ZColumn.LastIndexOf(' ') + 1)) - 1;
             int titleCol = -1;
-            if(currentConfiguration.TitleColumn != null) titleCol = Convert.ToInt32(currentConfiguration.TitleColumn.Substring(currentConfiguration.TitleColumn.Length - 1, 1)) - 1;
+            if(currentConfiguration.TitleColumn != null) titleCol = Convert.ToInt32(currentConfiguration.TitleColumn.Substring(currentConfiguration.TitleColumn.LastIndexOf(' ') + 1)) - 1;
             int descCol = -1;
-            if(currentConfiguration.DescriptionColumn != null) descCol = Convert.ToInt32(currentConfiguration.DescriptionColumn.Substring(currentConfiguration.DescriptionColumn.Length - 1, 1)) - 1;
+            if(currentConfiguration.DescriptionColumn != null) descCol = Convert.ToInt32(currentConfiguration.DescriptionColumn.Substring(currentConfiguration.DescriptionColumn.LastIndexOf(' ') + 1)) - 1;
             successes = 0;
             fails = 0;
             // Rows are converted one by one; any failure counts that row in fails and skips it, so
@@ -270,13 +272,13 @@ namespace Core
                 string counterSuffix = currentConfig.CounterSufix;
 
                 DataTable fileData = fileEngine.ReadFileAsDT(fileBrowser.FileName);
-                int xCol = Convert.ToInt32(currentConfig.XColumn.Substring(currentConfig.XColumn.Length - 1, 1)) - 1;
-                int yCol = Convert.ToInt32(currentConfig.YColumn.Substring(currentConfig.YColumn.Length - 1, 1)) - 1;
+                int xCol = Convert.ToInt32(currentConfig.XColumn.Substring(currentConfig.XColumn.LastIndexOf(' ') + 1)) - 1;
+                int yCol = Convert.ToInt32(currentConfig.YColumn.Substring(currentConfig.YColumn.LastIndexOf(' ') + 1)) - 1;
                 int zCol = -1;
-                if(currentConfig.ZColumn != null) zCol = Convert.ToInt32(currentConfig.ZColumn.Substring(currentConfig.ZColumn.Length - 1, 1)) - 1;
-                int titleCol = Convert.ToInt32(currentConfig.TitleColumn.Substring(currentConfig.TitleColumn.Length - 1, 1)) - 1;
+                if(currentConfig.ZColumn != null) zCol = Convert.ToInt32(currentConfig.ZColumn.Substring(currentConfig.ZColumn.LastIndexOf(' ') + 1)) - 1;
+                int titleCol = Convert.ToInt32(currentConfig.TitleColumn.Substring(currentConfig.TitleColumn.LastIndexOf(' ') + 1)) - 1;
                 int descCol = -1;
-                if(currentConfig.DescriptionColumn != null) descCol = Convert.ToInt32(currentConfig.DescriptionColumn.Substring(currentConfig.DescriptionColumn.Length - 1, 1)) - 1;
+                if(currentConfig.DescriptionColumn != null) descCol = Convert.ToInt32(currentConfig.DescriptionColumn.Substring(currentConfig.DescriptionColumn.LastIndexOf(' ') + 1)) - 1;
                 successes = 0; 
                 fails = 0;
                 foreach (DataRow row in fileData.Rows)
