@@ -381,9 +381,8 @@ namespace RC_Converter
             double y = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_ARC_Y);
             double z = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_ARC_Z);
             double sa_rad = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_ARC_STARTANGLE);
-            // This is passed as the Arc end angle although the property read is the sweep; both
-            // are taken in radians.
-            double ea_rad = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_ARC_SWEEPANGLE);
+            // The file holds the sweep; the Arc takes the end angle, start plus sweep, in radians.
+            double ea_rad = sa_rad + Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_ARC_SWEEPANGLE);
             double r = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_ARC_RADIUS);
             using (Arc acArc = new Arc(new Point3d(x, y, z), r, sa_rad, ea_rad))
                {
