@@ -596,7 +596,8 @@ namespace ZwSoft.ZwCAD.ApplicationServices
             Console.Write(prompt + ": ");
             Console.Out.Flush();
             string answer = Console.ReadLine();
-            if (answer == null) Console.WriteLine();
+            // Answers typed at a console are echoed by it; piped ones are written here.
+            if (answer == null || Console.IsInputRedirected) Console.WriteLine(answer);
             return answer;
         }
 
