@@ -42,13 +42,7 @@ namespace Core.Wizard_Steps
 		/// </summary>
 		public void SetLayers(string[] layers)
 		{
-			string selected = cbx_Layer.Text;
-			cbx_Layer.Items.Clear();
-			cbx_Layer.Items.AddRange(layers);
-			int index = cbx_Layer.Items.IndexOf(selected);
-			if (index < 0) index = cbx_Layer.Items.IndexOf(ImportWizardController.Instance().DefaultLayer);
-			if (index < 0 && layers.Length > 0) index = 0;
-			cbx_Layer.SelectedIndex = index;
+			OutputParametersPage.FillChoice(cbx_Layer, layers, ImportWizardController.Instance().DefaultLayer);
 		}
 
 		/// <summary>
@@ -90,15 +84,6 @@ namespace Core.Wizard_Steps
 		#endregion
 
 		#region Control Init
-		private static Label NewLabel(string text, int x, int y)
-		{
-			Label label = new Label();
-			label.AutoSize = true;
-			label.Location = new System.Drawing.Point(x, y);
-			label.Text = text;
-			return label;
-		}
-
 		private void InitializeComponent()
 		{
 			this.cbx_Layer = new System.Windows.Forms.ComboBox();
@@ -142,9 +127,9 @@ namespace Core.Wizard_Steps
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-			this.Controls.Add(NewLabel("Layer", 30, 40));
-			this.Controls.Add(NewLabel(Properties.SRB_Strings_Resources.Crtanje_grafike, 30, 76));
-			this.Controls.Add(NewLabel(Properties.SRB_Strings_Resources.Naziv, 50, 183));
+			this.Controls.Add(OutputParametersPage.NewLabel("Layer", 30, 40));
+			this.Controls.Add(OutputParametersPage.NewLabel(Properties.SRB_Strings_Resources.Crtanje_grafike, 30, 76));
+			this.Controls.Add(OutputParametersPage.NewLabel(Properties.SRB_Strings_Resources.Naziv, 50, 183));
 			this.Controls.Add(this.cbx_Layer);
 			this.Controls.Add(this.cbx_DrawingMode);
 			this.Controls.Add(this.chk_SaveConfig);

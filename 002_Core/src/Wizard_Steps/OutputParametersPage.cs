@@ -111,7 +111,10 @@ namespace Core.Wizard_Steps
 			ctrl.ConfigureFinalPage();
 		}
 
-		private static void FillChoice(ComboBox cbx, string[] items, string defaultItem)
+		/// <summary>
+		/// Lists the items; the chosen one stays if still listed, else the default, else the first.
+		/// </summary>
+		internal static void FillChoice(ComboBox cbx, string[] items, string defaultItem)
 		{
 			string selected = cbx.Text;
 			cbx.Items.Clear();
@@ -136,7 +139,7 @@ namespace Core.Wizard_Steps
 			return num;
 		}
 
-		private static Label NewLabel(string text, int x, int y)
+		internal static Label NewLabel(string text, int x, int y)
 		{
 			Label label = new Label();
 			label.AutoSize = true;
