@@ -79,18 +79,14 @@ namespace ZwSoft.ZwCAD.Geometry
 
     public struct Vector3d
     {
-        public Vector3d(double x, double y, double z) : this() { X = x; Y = y; Z = z; }
+        public Vector3d(double x, double y, double z) { }
         public static Vector3d ZAxis { get { return new Vector3d(0, 0, 1); } }
-        public double X { get; private set; }
-        public double Y { get; private set; }
-        public double Z { get; private set; }
     }
 
     public class Point3dCollection : IEnumerable<Point3d>
     {
         private readonly List<Point3d> points = new List<Point3d>();
         public int Add(Point3d point) { points.Add(point); return points.Count - 1; }
-        public int Count { get { return points.Count; } }
         public Point3d this[int index] { get { return points[index]; } }
         public IEnumerator<Point3d> GetEnumerator() { return points.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
@@ -109,11 +105,11 @@ namespace ZwSoft.ZwCAD.Colors
 
     public sealed class Color
     {
-        private Color(short index) { ColorIndex = index; }
-        public short ColorIndex { get; private set; }
+        private readonly short index;
+        private Color(short index) { this.index = index; }
         public static Color FromColorIndex(ColorMethod method, short index) { return new Color(index); }
         /// <summary>The ACI number as text, as the layer export hands it on.</summary>
-        public override string ToString() { return ColorIndex.ToString(CultureInfo.InvariantCulture); }
+        public override string ToString() { return index.ToString(CultureInfo.InvariantCulture); }
     }
 }
 
@@ -426,7 +422,6 @@ namespace ZwSoft.ZwCAD.EditorInput
     {
         private readonly List<SelectedObject> items;
         internal SelectionSet(IEnumerable<ObjectId> ids) { items = ids.Select(id => new SelectedObject(id)).ToList(); }
-        public int Count { get { return items.Count; } }
         public IEnumerator GetEnumerator() { return items.GetEnumerator(); }
     }
 
