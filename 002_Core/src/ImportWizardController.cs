@@ -240,6 +240,7 @@ namespace Core
                     {
                         configEngine.SaveConfiguration(currentConfiguration);
                     }
+                    else return;
                 }
                 else
                 {

@@ -33,6 +33,8 @@ namespace Core
 
             // Wizard.Cancel does nothing by itself; the form closes on it.
             wizard.CancelClickedHandler += new Wizard.CancelClicked(wizard_CancelClicked);
+            // Cancel and the close box clear the cache as Finish does, so the next run reads the file again.
+            this.FormClosed += delegate { ImportWizardController.Instance().ResetController(); };
             wizard.RefreshWizard();
         }
 

@@ -300,7 +300,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public IEnumerator GetEnumerator() { return Records.Select(r => r.ObjectId).ToList().GetEnumerator(); }
     }
 
-    public class BlockTableRecord : DBObject, IEnumerable
+    public class BlockTableRecord : DBObject
     {
         public const string ModelSpace = "*Model_Space";
         internal readonly List<ObjectId> Entities = new List<ObjectId>();
@@ -309,7 +309,6 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             Entities.Add(Database.Active.Register(entity));
             return entity.ObjectId;
         }
-        public IEnumerator GetEnumerator() { return Entities.GetEnumerator(); }
     }
 
     public class BlockTable : DBObject

@@ -14,7 +14,7 @@
 #include <stdlib.h>
 #include <string.h>
 
-enum { T_NONE, T_INT, T_FLOAT, T_STR, T_HANDLE };
+enum { T_NONE, T_INT, T_FLOAT, T_STR };
 enum { K_LAYER = 1, K_BLOCK = 10, K_VERTEX = 20, K_DRAWING = 30 };
 enum { K_LINE = 101, K_PLINE = 102, K_CIRCLE = 103, K_ARC = 104, K_POINT = 107, K_TEXT = 110, K_RPLAN = 141 };
 enum { P_DRW_BLOCK = 3060, P_DRW_ACTIVE = 3151, P_KIND = 5030, P_ARC_START = 5235, P_ARC_SWEEP = 5236,
@@ -22,7 +22,7 @@ enum { P_DRW_BLOCK = 3060, P_DRW_ACTIVE = 3151, P_KIND = 5030, P_ARC_START = 523
 
 typedef struct Prop {
     int id, type;
-    long i; double f; char *s; void *h;
+    long i; double f; char *s;
 } Prop;
 
 typedef struct Obj {
@@ -126,21 +126,10 @@ static const char *get_str(Obj *o, int id)
     return p && p->type == T_STR ? p->s : "";
 }
 
+/* A drawing's one entity block answers both the entity block (3060) and the active one (3151). */
 static Obj *get_handle(Obj *o, int id)
 {
-    if (o && o->kind == K_DRAWING && (id == P_DRW_ACTIVE || id == P_DRW_BLOCK)) return o->block;
-    Prop *p = prop_find(o, id);
-    return p && p->type == T_HANDLE ? p->h : NULL;
-}
-
-static void put_handle(Obj *o, int id, Obj *h)
-{
-    if (!o) return;
-    if (o->kind == K_DRAWING && id == P_DRW_BLOCK) {
-        if (h && h != o->block) { obj_free(o->block); o->block = h; }
-        return;
-    }
-    prop_set(o, id, T_HANDLE)->h = h;
+    return o && o->kind == K_DRAWING && (id == P_DRW_ACTIVE || id == P_DRW_BLOCK) ? o->block : NULL;
 }
 
 static Obj *entity(Obj *block, int kind)
@@ -270,8 +259,8 @@ static int drw_load(Obj *drw, const char *path)
         if (strcmp(line, "LAYER") == 0) current = obj_add(drw, obj_new(K_LAYER));
         else if (sscanf(line, "ENT %d", &id) == 1) current = ent = entity(drw->block, id);
         else if (strcmp(line, "VER") == 0 && ent) current = obj_add(ent, obj_new(K_VERTEX));
-        else if (current && sscanf(line + 1, " %d %n", &id, &n) == 1 && n > 0) {
-            const char *v = line + 1 + n;
+        else if (current && sscanf(line + 1, " %d%n", &id, &n) == 1 && n > 0) {
+            const char *v = line + 1 + n + (line[1 + n] == ' ');
             if (line[0] == 'I') put_int(current, id, strtol(v, NULL, 10));
             else if (line[0] == 'F') put_float(current, id, strtod(v, NULL));
             else if (line[0] == 'S') {
@@ -363,7 +352,8 @@ API double lcPropGetFloat(void *hObj, int id) { return get_float(hObj, id); }
 API int lcPropGetStr2(void *hObj, int id) { return utf8_to_units(get_str(hObj, id)); }
 API int lcPropGetChar(int i) { return i >= 0 && i < str_count ? str_units[i] : 0; }
 
-API int lcPropPutHandle(void *hObj, int id, void *h) { put_handle(hObj, id, h); return hObj != NULL; }
+/* The plug-ins only put back the drawing's own block (3060), which the drawing already holds. */
+API int lcPropPutHandle(void *hObj, int id, void *h) { return hObj != NULL; }
 API int lcPropPutInt(void *hObj, int id, int v) { put_int(hObj, id, v); return hObj != NULL; }
 API int lcPropPutFloat(void *hObj, int id, double v) { put_float(hObj, id, v); return hObj != NULL; }
 

@@ -4,13 +4,13 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// The rules the converters' jobs rest on: text alignment codes, road plans and rectangles.
+/// The rules the converters' jobs rest on: text alignment codes and leading blanks, road plans and rectangles.
 /// </summary>
 public class ConverterRulesTests
 {
 	private static string Texts(params int[] alignments)
 	{
-		return string.Concat(alignments.Select(a => "ENT 110\nS 5020 L\nS 5402 t" + a + "\nI 5405 " + a + "\nF 5406 1\n"));
+		return string.Concat(alignments.Select(a => "ENT 110\nS 5020 L\nS 5402   t" + a + "\nI 5405 " + a + "\nF 5406 1\n"));
 	}
 
 	private static string[] Attachments(HostRun run)
@@ -26,6 +26,7 @@ public class ConverterRulesTests
 		HostRun run = HostRun.Start("003", "RC_Import", file, "RC_Export", exported);
 		Assert.Equal(new[] { "BottomLeft", "BottomCenter", "BottomRight", "MiddleLeft", "MiddleCenter", "MiddleRight",
 			"TopLeft", "TopCenter", "TopRight", "MiddleMid", "MiddleFit", "MiddleCenter" }, Attachments(run));
+		Assert.EndsWith("text \"  t0\"", run.Drawings.First().First(l => l.StartsWith("MText")));
 		Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 11, 12, 4 },
 			File.ReadAllLines(exported).Where(l => l.StartsWith("I 5405 ")).Select(l => int.Parse(l.Substring(7))));
 	}

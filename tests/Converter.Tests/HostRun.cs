@@ -7,7 +7,7 @@ using System.Threading;
 
 /// <summary>
 /// Runs a converter plug-in in its CAD host stand-in as a user would: command names and file answers
-/// on standard input; answers the "RoadCAD" message box with Enter through xdotool.
+/// on standard input; answers the plug-in's message box with Enter on its OK button through xdotool.
 /// </summary>
 class HostRun
 {
@@ -42,11 +42,15 @@ class HostRun
 			foreach (string line in input) process.StandardInput.WriteLine(line);
 			process.StandardInput.Close();
 			var output = process.StandardOutput.ReadToEndAsync();
-			DateTime deadline = DateTime.Now.AddSeconds(60);
+			DateTime deadline = DateTime.Now.AddSeconds(60), since = DateTime.Now;
+			string seen = "";
 			while (!process.WaitForExit(200) && DateTime.Now < deadline)
 			{
-				string window = Xdotool("search --name ^RoadCAD$").Trim();
-				if (window == "") continue;
+				string window = Xdotool("search --onlyvisible --name ^OK$").Trim();
+				if (window != seen) { seen = window; since = DateTime.Now; }
+				// The wizard tests, which may run beside these, answer their own boxes at once;
+				// the plug-in's message box stays open until it is answered.
+				if (window == "" || DateTime.Now - since < TimeSpan.FromSeconds(1)) continue;
 				run.MessageShown = true;
 				Xdotool("key --window " + window.Split('\n')[0] + " Return");
 			}

@@ -174,6 +174,31 @@ public class WizardJobsTests : IDisposable
 		SaveSurveyConfiguration();
 		WalkNewImport(true);
 		Assert.Equal(new[] { "Upozorenje", "Snimanje konfiguracije", "Rezultati" }, Answer(DialogResult.Yes, Finish));
+		string saved = File.ReadAllText(Path.Combine(folder, "survey.xml"));
+		form.Dispose();
+		ctrl.FileEngine = new FileImportEngine();
+		ctrl.CurrentConfiguration = new ImportConfiguration();
+		WalkNewImport(true);
+		((FinalSettingsPage)wizard.GetPage(4)).cbx_DrawingMode.SelectedItem = "2D";
+		Assert.Equal(new[] { "Upozorenje", "Rezultati" }, Answer(DialogResult.No, Finish));
+		Assert.Equal(saved, File.ReadAllText(Path.Combine(folder, "survey.xml")));
+	}
+
+	[Fact]
+	public void AfterCancelTheNextRunReadsTheSameFile()
+	{
+		OpenWithFile();
+		wizard.PerformNext();
+		Find<Button>(wizard, "btn_Cancel").PerformClick();
+		OpenWithFile();
+		wizard.PerformNext();
+		Assert.Equal(3, ((ColumnFormatPage)wizard.GetPage(1)).GetDataTable().Rows.Count);
+		wizard.PerformNext();
+		ColumnAssociationPage columns = (ColumnAssociationPage)wizard.GetPage(2);
+		columns.cbx_X.SelectedItem = "Col. 2";
+		columns.cbx_Y.SelectedItem = "Col. 3";
+		columns.cbx_Title.SelectedItem = "Col. 1";
+		Assert.True(Find<Button>(wizard, "btn_Next").Enabled);
 	}
 
 	[Fact]
