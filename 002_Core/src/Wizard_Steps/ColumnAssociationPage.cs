@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.ComponentModel;
 using System.Windows.Forms;
@@ -62,15 +63,10 @@ namespace Core.Wizard_Steps
 		public void RefreshAssociationsGrid()
 		{
 			DataTable data = (DataTable)mainGrid.DataSource;
-			foreach (ComboBox cbx in ColumnBoxes())
-			{
-				string selected = cbx.Text;
-				cbx.Items.Clear();
-				cbx.Items.Add("");
-				if (data != null)
-					foreach (DataColumn column in data.Columns) cbx.Items.Add(column.ColumnName);
-				cbx.SelectedIndex = Math.Max(0, cbx.Items.IndexOf(selected));
-			}
+			List<string> columns = new List<string> { "" };
+			if (data != null)
+				foreach (DataColumn column in data.Columns) columns.Add(column.ColumnName);
+			foreach (ComboBox cbx in ColumnBoxes()) OutputParametersPage.FillChoice(cbx, columns.ToArray(), "");
 			CheckValid();
 		}
 
@@ -158,29 +154,21 @@ namespace Core.Wizard_Steps
 		#region Control Init
 		private ComboBox AddColumnBox(string title, int row)
 		{
-			Label label = new Label();
-			label.AutoSize = true;
-			label.Location = new System.Drawing.Point(12, 24 + row * 26);
-			label.Text = title;
 			ComboBox cbx = new ComboBox();
 			cbx.DropDownStyle = ComboBoxStyle.DropDownList;
 			cbx.Location = new System.Drawing.Point(110, 20 + row * 26);
 			cbx.Size = new System.Drawing.Size(130, 21);
 			cbx.SelectedIndexChanged += new EventHandler(this.Column_SelectedIndexChanged);
-			this.grp_Columns.Controls.Add(label);
+			this.grp_Columns.Controls.Add(OutputParametersPage.NewLabel(title, 12, 24 + row * 26));
 			this.grp_Columns.Controls.Add(cbx);
 			return cbx;
 		}
 
 		private Control AddCounterField(string title, Control field, int row)
 		{
-			Label label = new Label();
-			label.AutoSize = true;
-			label.Location = new System.Drawing.Point(12, 50 + row * 26);
-			label.Text = title;
 			field.Location = new System.Drawing.Point(90, 46 + row * 26);
 			field.Size = new System.Drawing.Size(150, 20);
-			this.grp_Counter.Controls.Add(label);
+			this.grp_Counter.Controls.Add(OutputParametersPage.NewLabel(title, 12, 50 + row * 26));
 			this.grp_Counter.Controls.Add(field);
 			return field;
 		}
