@@ -140,8 +140,8 @@ namespace CustomControls.Wizard
 			}
 
 			this.currentPosition = index;
-			this.currentPage = pages[currentPosition];
-			this.RefreshControlButtons();
+			// RefreshWizard unhooks the page being left before it shows the new one.
+			this.RefreshWizard();
 		}
 
 		/// <summary>
@@ -264,7 +264,8 @@ namespace CustomControls.Wizard
 		private void Next()
 		{
 			// The position must stay below pages.Count, or RefreshWizard throws when it indexes
-			// pages. The Next button is hidden on the last page.
+			// pages; on the last page (PerformNext can still be called there) the wizard stays put.
+			if (currentPosition == pages.Count - 1) return;
 			currentPosition++;
 			RefreshWizard();
 		}

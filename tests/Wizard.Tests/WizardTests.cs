@@ -52,6 +52,13 @@ public class WizardTests
 		Assert.True(button("btn_Next").Visible);
 		Assert.False(button("btn_Finish").Visible);
 
+		wizard.SkipToPage(2);
+		Assert.NotNull(pages[2].Parent);
+		pages[2].Valid = true;
+		Assert.True(button("btn_Finish").Enabled);
+		wizard.PerformNext();
+		Assert.NotNull(pages[2].Parent);
+
 		Assert.Throws<ArgumentException>(() => wizard.SkipToPage(3));
 		Assert.Throws<ArgumentException>(() => wizard.SkipToPage(-1));
 		form.Close();
