@@ -39,8 +39,8 @@ namespace Core
             foreach(FileInfo file in xmlConfigs)
             {
                 // configName is passed without extension here, unlike ReadConfiguration, and the
-                // match is case-sensitive.
-                if (file.Name == configName + ".xml") return true;
+                // match ignores case, as the file system does where the hosts run.
+                if (string.Equals(file.Name, configName + ".xml", StringComparison.OrdinalIgnoreCase)) return true;
             }
             return false;
         }

@@ -199,7 +199,8 @@ namespace Core
                     newPoint.X = Convert.ToDouble(row[xCol], CultureInfo.InvariantCulture);
                     newPoint.Y = Convert.ToDouble(row[yCol], CultureInfo.InvariantCulture);
                     if (zCol != -1) newPoint.Z = Convert.ToDouble(row[zCol], CultureInfo.InvariantCulture);
-                    newPoint.Title = row[titleCol].ToString();
+                    // With no title column (counter titles) the title is left for the counter.
+                    if (titleCol != -1) newPoint.Title = row[titleCol].ToString();
                     if (descCol != -1) newPoint.Description = row[descCol].ToString();
                     points.Add(newPoint);
                     successes++;
@@ -277,7 +278,8 @@ namespace Core
                 int yCol = Convert.ToInt32(currentConfig.YColumn.Substring(currentConfig.YColumn.LastIndexOf(' ') + 1)) - 1;
                 int zCol = -1;
                 if(currentConfig.ZColumn != null) zCol = Convert.ToInt32(currentConfig.ZColumn.Substring(currentConfig.ZColumn.LastIndexOf(' ') + 1)) - 1;
-                int titleCol = Convert.ToInt32(currentConfig.TitleColumn.Substring(currentConfig.TitleColumn.LastIndexOf(' ') + 1)) - 1;
+                int titleCol = -1;
+                if(currentConfig.TitleColumn != null) titleCol = Convert.ToInt32(currentConfig.TitleColumn.Substring(currentConfig.TitleColumn.LastIndexOf(' ') + 1)) - 1;
                 int descCol = -1;
                 if(currentConfig.DescriptionColumn != null) descCol = Convert.ToInt32(currentConfig.DescriptionColumn.Substring(currentConfig.DescriptionColumn.LastIndexOf(' ') + 1)) - 1;
                 successes = 0; 
@@ -292,7 +294,7 @@ namespace Core
                         if (zCol != -1) newPoint.Z = Convert.ToDouble(row[zCol], CultureInfo.InvariantCulture);
                         // On this path the prefix and suffix wrap the title taken from the file
                         // rather than a counter number.
-                        newPoint.Title = counterPrefix + row[titleCol].ToString() + counterSuffix;
+                        if (titleCol != -1) newPoint.Title = counterPrefix + row[titleCol].ToString() + counterSuffix;
                         if (descCol != -1) newPoint.Description = row[descCol].ToString();
                         points.Add(newPoint);
                         successes++;

@@ -49,7 +49,6 @@ public class ImportRulesTests
 
 		Assert.Equal(new[] { "Teren.xml" }, engine.GetConfigurationListing());
 		Assert.True(engine.CheckExistingConfiguration("Teren"));
-		Assert.False(engine.CheckExistingConfiguration("teren"));
 		ImportConfiguration read = engine.ReadConfiguration("Teren.xml");
 		Assert.Equal('\t', read.Delimiter);
 		Assert.Equal("Col. 2", read.XColumn);
@@ -88,6 +87,14 @@ public class ImportRulesTests
 			Assert.Equal("T1", point.Title);
 			Assert.Null(point.Description);
 			Assert.Equal(2, typeof(ImportWizardController).GetField("fails", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ctrl));
+
+			// Counter titles need no title column.
+			config.TitleColumn = null;
+			config.CounterUse = true;
+			config.CounterPrefix = "P";
+			ctrl.ParseCoordinatesForPointObjects();
+			ctrl.ParseAdditionalInfoForPointObjects();
+			Assert.Equal("P0", Assert.Single(ctrl.Points).Title);
 		}
 	}
 }

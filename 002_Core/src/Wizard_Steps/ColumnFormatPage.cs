@@ -109,6 +109,8 @@ namespace Core.Wizard_Steps
 				// Any delimiter other than comma, space or tab is shown through the custom
 				// character box.
 				rbtn_Char.Checked = true;
+				// DelimiterChanged, which enables the box, is detached here.
+				txt_Char.Enabled = true;
 				txt_Char.Text = ImportWizardController.Instance().CurrentConfiguration.Delimiter.ToString();
 			}
 
@@ -155,15 +157,16 @@ namespace Core.Wizard_Steps
 			else if (rbtn_Tab.Checked) selectedDelim = '\t';
 			else if (rbtn_Char.Checked) // if this is checked don't do the rest of the shit here
 			{
-				// The custom character button only enables the text box; the reload waits for
-				// txt_Char_TextChanged so an empty box never becomes the delimiter.
+				// The custom character button enables the text box and applies a character already
+				// in it; an empty box never becomes the delimiter.
 				txt_Char.Enabled = true;
 				txt_Char.Focus();
+				txt_Char_TextChanged(sender, e);
 				return;
 			}
 
-			// Any fixed choice disables the custom box, but its text stays and is reapplied if it
-			// is edited again.
+			// Any fixed choice disables the custom box, but its text stays and is reapplied when
+			// the custom button is chosen again.
 			txt_Char.Enabled = false;
 			this.Cursor = Cursors.WaitCursor;
 

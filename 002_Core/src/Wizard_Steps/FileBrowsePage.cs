@@ -110,31 +110,33 @@ namespace Core.Wizard_Steps
 
 		private void btn_Browse_Click(object sender, System.EventArgs e)
 		{
-			OpenFileDialog ofd = new OpenFileDialog();
-			ofd.Multiselect = false;
-			ofd.Filter = "ASCII Text (*.txt, *.csv)|*.txt;*.csv|All files (*.*)|*.*";
-
-			if (ofd.ShowDialog() == DialogResult.OK)
+			using (OpenFileDialog ofd = new OpenFileDialog())
 			{
-				fileName = ofd.FileName;
-				txt_FileAddress.Text = this.fileName;
+				ofd.Multiselect = false;
+				ofd.Filter = "ASCII Text (*.txt, *.csv)|*.txt;*.csv|All files (*.*)|*.*";
 
-				// display file info
-                try
-                {
-					// load file and nicely display the thing
-					FileInfo f = new FileInfo(fileName);
-                    // Bytes divided by 1024 with two decimals, e.g. a length of 1536 bytes shows
-                    // as 1.50 KB.
-                    lbl_FileSize.Text = string.Format("{0:N} KB", (Convert.ToDecimal(f.Length) / 1024));
-                    lbl_FileName.Text = f.Name;
+				if (ofd.ShowDialog() == DialogResult.OK)
+				{
+					fileName = ofd.FileName;
+					txt_FileAddress.Text = this.fileName;
 
-					lbl_FileName.Visible = true;
-					lbl_FileNameHeader.Visible = true;
-					lbl_FileSizeHeader.Visible = true;
-					lbl_FileSize.Visible = true;
+					// display file info
+	                try
+	                {
+						// load file and nicely display the thing
+						FileInfo f = new FileInfo(fileName);
+	                    // Bytes divided by 1024 with two decimals, e.g. a length of 1536 bytes shows
+	                    // as 1.50 KB.
+	                    lbl_FileSize.Text = string.Format("{0:N} KB", (Convert.ToDecimal(f.Length) / 1024));
+	                    lbl_FileName.Text = f.Name;
+
+						lbl_FileName.Visible = true;
+						lbl_FileNameHeader.Visible = true;
+						lbl_FileSizeHeader.Visible = true;
+						lbl_FileSize.Visible = true;
+					}
+					catch(Exception) { throw;}
 				}
-				catch(Exception) { throw;}
 			}
 		}
 
