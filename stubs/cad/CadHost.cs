@@ -74,6 +74,7 @@ namespace ZwSoft.ZwCAD.Geometry
         public double X { get; private set; }
         public double Y { get; private set; }
         public double Z { get; private set; }
+        public bool IsEqualTo(Point3d point) { return Equals(point); }
         public override string ToString() { return "(" + Host.Num(X) + "," + Host.Num(Y) + "," + Host.Num(Z) + ")"; }
     }
 
@@ -126,7 +127,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
     public enum AttachmentPoint
     {
         TopLeft = 1, TopCenter = 2, TopRight = 3, MiddleLeft = 4, MiddleCenter = 5, MiddleRight = 6,
-        BottomLeft = 7, BottomCenter = 8, BottomRight = 9, BaseLeft = 10, BaseRight = 12, MiddleFit = 19, MiddleMid = 23
+        BottomLeft = 7, BottomCenter = 8, BottomRight = 9, MiddleFit = 19, MiddleMid = 23
     }
 
     public struct ObjectId
@@ -185,17 +186,21 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         internal override string Describe() { return "centre " + Center + " radius " + Host.Num(Radius); }
     }
 
-    /// <summary>An arc is its own kind, not a Circle.</summary>
+    /// <summary>An arc is its own kind, not a Circle. It runs counter-clockwise from StartAngle to EndAngle,
+    /// both kept in [0, 2π) as the hosts keep them.</summary>
     public class Arc : Entity
     {
+        private double start, end;
         public Arc(Point3d center, double radius, double startAngle, double endAngle)
         {
             Center = center; Radius = radius; StartAngle = startAngle; EndAngle = endAngle;
         }
         public Point3d Center { get; set; }
         public double Radius { get; set; }
-        public double StartAngle { get; set; }
-        public double EndAngle { get; set; }
+        public double StartAngle { get { return start; } set { start = Turn(value); } }
+        public double EndAngle { get { return end; } set { end = Turn(value); } }
+        public double TotalAngle { get { return Turn(end - start); } }
+        private static double Turn(double angle) { return angle - 2 * Math.PI * Math.Floor(angle / (2 * Math.PI)); }
         internal override string Describe()
         {
             return "centre " + Center + " radius " + Host.Num(Radius) + " start " + Host.Num(StartAngle) + " end " + Host.Num(EndAngle);
@@ -207,7 +212,17 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public Point3d Location { get; set; }
         public string Contents { get; set; } = "";
         public double TextHeight { get; set; } = 2.5;
-        public AttachmentPoint Attachment { get; set; } = AttachmentPoint.TopLeft;
+        private AttachmentPoint attachment = AttachmentPoint.TopLeft;
+        /// <summary>Multiline text takes only the nine top, middle and bottom points, as the hosts require.</summary>
+        public AttachmentPoint Attachment
+        {
+            get { return attachment; }
+            set
+            {
+                if (value < AttachmentPoint.TopLeft || value > AttachmentPoint.BottomRight) throw new ArgumentException("eInvalidInput: attachment " + value);
+                attachment = value;
+            }
+        }
         public double Rotation { get; set; }
         public double Width { get; set; }
         public ObjectId TextStyleId { get; set; }
@@ -222,6 +237,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         private readonly List<Point2d> points = new List<Point2d>();
         private readonly List<double> bulges = new List<double>();
         public double Elevation { get; set; }
+        public bool Closed { get; set; }
         public int NumberOfVertices { get { return points.Count; } }
         public void AddVertexAt(int index, Point2d point, double bulge, double startWidth, double endWidth)
         {

@@ -4,6 +4,9 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
+// Host runs answer message boxes found on the screen, so one runs at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// RC_Import and RC_Export of each build, run in its host stand-in.
 /// </summary>
@@ -53,9 +56,11 @@ public class ConverterJobsTests
 	public void ExportedDrawingImportsAsTheSameEntities(string exporter, string importer)
 	{
 		string file = HostRun.NewFile(null);
-		HostRun export = HostRun.Start(exporter, "RC_Import", HostRun.Sample, "RC_Export", file);
+		HostRun export = HostRun.Start(exporter, "RC_Import", HostRun.Sample, "RC_Export", file, "RC_Export", "/no-such-folder/x.lcd");
 		List<string> exported = export.Drawings.Last();
 		Assert.Contains("Select objects: 9 found", export.Output);
+		// The second export cannot be saved, and says so.
+		Assert.True(export.MessageShown);
 
 		HostRun import = HostRun.Start(importer, "RC_Import", file);
 		Assert.Equal(AsReadBack(exported), import.Drawings.Single());

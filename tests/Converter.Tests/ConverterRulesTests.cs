@@ -1,10 +1,12 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// The rules the converters' jobs rest on: text alignment codes and leading blanks, road plans and rectangles.
+/// The rules the converters' jobs rest on: text alignment codes and leading blanks, arcs across angle zero, road plans
+/// and rectangles.
 /// </summary>
 public class ConverterRulesTests
 {
@@ -25,19 +27,30 @@ public class ConverterRulesTests
 		string exported = HostRun.NewFile(null);
 		HostRun run = HostRun.Start("003", "RC_Import", file, "RC_Export", exported);
 		Assert.Equal(new[] { "BottomLeft", "BottomCenter", "BottomRight", "MiddleLeft", "MiddleCenter", "MiddleRight",
-			"TopLeft", "TopCenter", "TopRight", "MiddleMid", "MiddleFit", "MiddleCenter" }, Attachments(run));
+			"TopLeft", "TopCenter", "TopRight", "BottomLeft", "BottomCenter", "MiddleCenter" }, Attachments(run));
 		Assert.EndsWith("text \"  t0\"", run.Drawings.First().First(l => l.StartsWith("MText")));
-		Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 11, 12, 4 },
+		Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 0, 1, 4 },
 			File.ReadAllLines(exported).Where(l => l.StartsWith("I 5405 ")).Select(l => int.Parse(l.Substring(7))));
 	}
 
 	[Theory]
-	[InlineData("004", "MiddleMid", "MiddleFit")]
-	[InlineData("005", "BaseRight", "BaseLeft")]
+	[InlineData("004", "BottomLeft", "BottomRight")]
+	[InlineData("005", "BottomLeft", "BottomCenter")]
 	public void BaseLineCodesMapByBuild(string part, string code11, string code12)
 	{
 		HostRun run = HostRun.Start(part, "RC_Import", HostRun.NewFile(Texts(11, 12, 10)));
 		Assert.Equal(new[] { code11, code12, "MiddleCenter" }, Attachments(run));
+	}
+
+	[Theory]
+	[InlineData("003")]
+	[InlineData("005")]
+	public void ExportWritesTheCounterClockwiseSweepOfAnArcAcrossAngleZero(string part)
+	{
+		string exported = HostRun.NewFile(null);
+		HostRun.Start(part, "RC_Import", HostRun.NewFile("ENT 104\nS 5020 L\nF 5234 2\nF 5235 5.5\nF 5236 1.5\n"), "RC_Export", exported);
+		string sweep = File.ReadAllLines(exported).Single(l => l.StartsWith("F 5236 "));
+		Assert.Equal(1.5, double.Parse(sweep.Substring(7), CultureInfo.InvariantCulture), 9);
 	}
 
 	[Fact]

@@ -37,12 +37,12 @@ namespace RC_Converter
             // Pokretanje metode
             try
             {
-                // Any exception during export is swallowed, so a failure leaves no message and may
-                // leave LiteCAD initialised and the drawing unsaved.
+                // A failure during export, a failed save included, is reported to the user.
                 Select(dlg.Filename);
             }
             catch
             {
+                System.Windows.Forms.MessageBox.Show("Datoteka nije snimljena!", "RoadCAD");
             }
         }
 
@@ -71,86 +71,90 @@ namespace RC_Converter
 
                     // Dohvatanje handle
                     IntPtr hDrw = Lcad.CreateDrawing();
-
-                    // Dohvatanje handle da kasnije unatrag povezemo
-                    IntPtr hBlock = Lcad.DrwGetFirstObject(hDrw, 10);
-
-                    // Layers are written before any entity so that the layer names assigned to
-                    // entities through property 5020 already exist in the drawing.
-                    ExportLayer(acTrans, acCurDb, hDrw);
-
-                    // Each selected object is tried against every supported type; the casts return
-                    // null for non-matching types, so unsupported entities are silently skipped.
-                    foreach (SelectedObject acSSObj in acSSet)
+                    try
                     {
-                        if (acSSObj != null)
+                        // Dohvatanje handle da kasnije unatrag povezemo
+                        IntPtr hBlock = Lcad.DrwGetFirstObject(hDrw, 10);
+
+                        // Layers are written before any entity so that the layer names assigned to
+                        // entities through property 5020 already exist in the drawing.
+                        ExportLayer(acTrans, acCurDb, hDrw);
+
+                        // Each selected object is tried against every supported type; the casts return
+                        // null for non-matching types, so unsupported entities are silently skipped.
+                        foreach (SelectedObject acSSObj in acSSet)
                         {
-                            DBPoint acPoint;
-                            acPoint = acTrans.GetObject(acSSObj.ObjectId,
-                                                          OpenMode.ForRead)
-                                                          as DBPoint;
+                            if (acSSObj != null)
+                            {
+                                DBPoint acPoint;
+                                acPoint = acTrans.GetObject(acSSObj.ObjectId,
+                                                              OpenMode.ForRead)
+                                                              as DBPoint;
 
-                            if (acPoint != null) ExportPoint(hBlock, acPoint);
+                                if (acPoint != null) ExportPoint(hBlock, acPoint);
 
-                            Polyline acPolyline;
-                            acPolyline = acTrans.GetObject(acSSObj.ObjectId,
-                                                OpenMode.ForRead) as Polyline;
+                                Polyline acPolyline;
+                                acPolyline = acTrans.GetObject(acSSObj.ObjectId,
+                                                    OpenMode.ForRead) as Polyline;
 
-                            // A Polyline3d is a different class from Polyline, so the two polyline
-                            // checks never both match.
-                            if (acPolyline != null) ExportPolyline2d(hBlock, acPolyline);
+                                // A Polyline3d is a different class from Polyline, so the two polyline
+                                // checks never both match.
+                                if (acPolyline != null) ExportPolyline2d(hBlock, acPolyline);
 
-                            Polyline3d acPolyline3D = acTrans.GetObject(acSSObj.ObjectId,
-                                                OpenMode.ForRead) as Polyline3d;
+                                Polyline3d acPolyline3D = acTrans.GetObject(acSSObj.ObjectId,
+                                                    OpenMode.ForRead) as Polyline3d;
 
-                            if (acPolyline3D != null) ExportPolyline3d(hBlock, acPolyline3D, acTrans);
+                                if (acPolyline3D != null) ExportPolyline3d(hBlock, acPolyline3D, acTrans);
 
-                            Circle acCircle;
-                            acCircle = acTrans.GetObject(acSSObj.ObjectId,
-                                                OpenMode.ForRead) as Circle;
+                                Circle acCircle;
+                                acCircle = acTrans.GetObject(acSSObj.ObjectId,
+                                                    OpenMode.ForRead) as Circle;
 
-                            // Arc does not derive from Circle, so an arc is not also exported as a
-                            // circle.
-                            if (acCircle != null) ExportCircle(hBlock, acCircle);
+                                // Arc does not derive from Circle, so an arc is not also exported as a
+                                // circle.
+                                if (acCircle != null) ExportCircle(hBlock, acCircle);
 
-                            Arc acArc;
-                            acArc = acTrans.GetObject(acSSObj.ObjectId,
-                                                OpenMode.ForRead) as Arc;
+                                Arc acArc;
+                                acArc = acTrans.GetObject(acSSObj.ObjectId,
+                                                    OpenMode.ForRead) as Arc;
 
-                            if (acArc != null) ExportArc(hBlock, acArc);
+                                if (acArc != null) ExportArc(hBlock, acArc);
 
-                            MText acMText;
-                            acMText = acTrans.GetObject(acSSObj.ObjectId,
-                                                OpenMode.ForRead) as MText;
-                            if (acMText != null) ExportMText(hBlock, acMText);
+                                MText acMText;
+                                acMText = acTrans.GetObject(acSSObj.ObjectId,
+                                                    OpenMode.ForRead) as MText;
+                                if (acMText != null) ExportMText(hBlock, acMText);
 
-                            Line acLine;
-                            acLine = acTrans.GetObject(acSSObj.ObjectId,
-                                                OpenMode.ForRead) as Line;
-                            if (acLine != null) ExportLine(hBlock, acLine);
+                                Line acLine;
+                                acLine = acTrans.GetObject(acSSObj.ObjectId,
+                                                    OpenMode.ForRead) as Line;
+                                if (acLine != null) ExportLine(hBlock, acLine);
 
-                            Autodesk.AutoCAD.DatabaseServices.Face acFace;
-                            acFace = acTrans.GetObject(acSSObj.ObjectId,
-                                                OpenMode.ForRead) as Autodesk.AutoCAD.DatabaseServices.Face;
-                            if (acFace != null) ExportFace(hBlock, acFace);
+                                Autodesk.AutoCAD.DatabaseServices.Face acFace;
+                                acFace = acTrans.GetObject(acSSObj.ObjectId,
+                                                    OpenMode.ForRead) as Autodesk.AutoCAD.DatabaseServices.Face;
+                                if (acFace != null) ExportFace(hBlock, acFace);
+                            }
                         }
-                    }
-                    // Commit happens once every entity has been read; the LiteCAD calls that
-                    // follow use only data already copied out of AutoCAD.
-                    acTrans.Commit();
+                        // Commit happens once every entity has been read; the LiteCAD calls that
+                        // follow use only data already copied out of AutoCAD.
+                        acTrans.Commit();
                     
 
-                    // The block handle taken at the start is attached back to the drawing before
-                    // saving.
-                    Lcad.PropPutHandle(hDrw, 3060, hBlock);
+                        // The block handle taken at the start is attached back to the drawing before
+                        // saving.
+                        Lcad.PropPutHandle(hDrw, 3060, hBlock);
 
-                    // Save, delete and uninitialise must run in this order, since the drawing
-                    // handle is invalid after deletion.
-                    Lcad.DrwSave(hDrw, FileName, false, IntPtr.Zero);
-
-                    Lcad.DeleteDrawing(hDrw);
-
-                    Lcad.Uninitialize(false);
+                        // Save, delete and uninitialise must run in this order, since the drawing
+                        // handle is invalid after deletion. A failed save is thrown to Run.
+                        if (!Lcad.DrwSave(hDrw, FileName, false, IntPtr.Zero)) throw new System.IO.IOException(FileName);
+                    }
+                    finally
+                    {
+                        // Run on every way out, a failure included.
+                        Lcad.DeleteDrawing(hDrw);
+                        Lcad.Uninitialize(false);
+                    }
                 }
             }
         }
@@ -199,10 +203,10 @@ namespace RC_Converter
 
         void ExportPolyline2d(IntPtr hBlock, Polyline Pline)
         {
-            // NumberOfVertices for a closed polyline does not add a repeated first vertex, and the
-            // closed flag is not passed on.
+            // NumberOfVertices for a closed polyline does not add a repeated first vertex, so the
+            // closed flag is passed on for the closing segment.
             int nVertices = Pline.NumberOfVertices;
-            IntPtr hPlinegon = Lcad.BlockAddPolyline(hBlock, 0, false, false);
+            IntPtr hPlinegon = Lcad.BlockAddPolyline(hBlock, 0, Pline.Closed, false);
 
             /*
              _polyline.Elevation - kota jedne tacke, kota je vrednost svake tacke
@@ -259,15 +263,15 @@ namespace RC_Converter
 
         /// <summary>
         /// The end angle is turned into a sweep, for example a start of 0.5 and an end of 2.0
-        /// radians gives a sweep of 1.5. If the end angle is smaller than the start, the sweep is
-        /// negative.
+        /// radians gives a sweep of 1.5. An arc that crosses angle zero (start 5.5, end 0.7168) still
+        /// gives the positive, counter-clockwise sweep of 1.5.
         /// </summary>
         void ExportArc(IntPtr hBlock, Autodesk.AutoCAD.DatabaseServices.Arc Luk)
         {
             // centarX, centarY, radius, uglovi pocetka i zavrsetka
             IntPtr hArc = Lcad.BlockAddArc(hBlock,
                 Luk.Center.X, Luk.Center.Y, Luk.Radius,
-                Luk.StartAngle, Luk.EndAngle - Luk.StartAngle);
+                Luk.StartAngle, Luk.TotalAngle);
             Lcad.PropPutFloat(hArc, 5051, Luk.Center.Z);
             Lcad.PropPutInt(hArc, 5004, Luk.ColorIndex);
             Lcad.PropPutStr(hArc, 5020, Luk.Layer);
@@ -356,20 +360,30 @@ namespace RC_Converter
         }
 
         /// <summary>
-        /// Only the first three corners are exported, so the fourth vertex of a quadrilateral face
-        /// is dropped.
+        /// A LiteCAD face has three corners, so a quadrilateral face is exported as two: the first
+        /// three corners, then the first, third and fourth.
         /// </summary>
         void ExportFace(IntPtr hBlock, Autodesk.AutoCAD.DatabaseServices.Face face)
         {
             Point3d Ver1 = face.GetVertexAt(0);
             Point3d Ver2 = face.GetVertexAt(1);
             Point3d Ver3 = face.GetVertexAt(2);
+            Point3d Ver4 = face.GetVertexAt(3);
 
             IntPtr hFace = Lcad.BlockAddFace(hBlock,0,Ver1.X,Ver1.Y,Ver1.Z,
                 Ver2.X, Ver2.Y, Ver2.Z, Ver3.X, Ver3.Y, Ver3.Z);
 
             Lcad.PropPutInt(hFace, 5004, face.ColorIndex);
             Lcad.PropPutStr(hFace, 5020, face.Layer);
+
+            // A triangular face repeats its third corner as the fourth.
+            if (!Ver4.IsEqualTo(Ver3))
+            {
+                hFace = Lcad.BlockAddFace(hBlock, 0, Ver1.X, Ver1.Y, Ver1.Z,
+                    Ver3.X, Ver3.Y, Ver3.Z, Ver4.X, Ver4.Y, Ver4.Z);
+                Lcad.PropPutInt(hFace, 5004, face.ColorIndex);
+                Lcad.PropPutStr(hFace, 5020, face.Layer);
+            }
         }
 
         #endregion

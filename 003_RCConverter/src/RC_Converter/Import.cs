@@ -60,80 +60,88 @@ namespace RC_Converter
                 return;
             }
 
-            ImportLayers(hDrw);
-
-            hPrj = Lcad.PropGetHandle(hDrw, Lcad.EPropID.LC3IDPROP_PRJ_ACT);
-
-            // Read but not used by the loop; every entity keeps its own layer name.
-            int PrjLayer = Lcad.PropGetInt(hPrj, Lcad.EPropID.LCPROP_ENT_LAYER);
-
-            cdf.Database acCurDb = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
-
-
-            // One transaction holds all entities; it is committed but never disposed here, and if
-            // anything before Commit throws it stays open.
-            cdf.Transaction acTrans = acCurDb.TransactionManager.StartTransaction();
-            cdf.BlockTable acBlkTbl = acTrans.GetObject(acCurDb.BlockTableId, cdf.OpenMode.ForRead) as cdf.BlockTable;
-            cdf.BlockTableRecord acBlkTblRec = acTrans.GetObject(acBlkTbl[cdf.BlockTableRecord.ModelSpace], cdf.OpenMode.ForWrite) as cdf.BlockTableRecord;
-
-
-            hEnt = Lcad.BlockGetFirstEnt(hPrj);
-            // Walks only the entities of the active project block; a zero handle ends the list.
-            while (hEnt != new IntPtr(0))
+            try
             {
-                int OID = Lcad.PropGetInt(hEnt, Lcad.EPropID.LCPROP_ENT_OID);
+                ImportLayers(hDrw);
+
+                hPrj = Lcad.PropGetHandle(hDrw, Lcad.EPropID.LC3IDPROP_PRJ_ACT);
+
+                // Read but not used by the loop; every entity keeps its own layer name.
+                int PrjLayer = Lcad.PropGetInt(hPrj, Lcad.EPropID.LCPROP_ENT_LAYER);
+
+                cdf.Database acCurDb = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
+
+
+                // One transaction holds all entities; it is disposed on every way out.
+                using (cdf.Transaction acTrans = acCurDb.TransactionManager.StartTransaction())
+                {
+                    cdf.BlockTable acBlkTbl = acTrans.GetObject(acCurDb.BlockTableId, cdf.OpenMode.ForRead) as cdf.BlockTable;
+                    cdf.BlockTableRecord acBlkTblRec = acTrans.GetObject(acBlkTbl[cdf.BlockTableRecord.ModelSpace], cdf.OpenMode.ForWrite) as cdf.BlockTableRecord;
+
+
+                    hEnt = Lcad.BlockGetFirstEnt(hPrj);
+                    // Walks only the entities of the active project block; a zero handle ends the list.
+                    while (hEnt != new IntPtr(0))
+                    {
+                        int OID = Lcad.PropGetInt(hEnt, Lcad.EPropID.LCPROP_ENT_OID);
 
                
-                try
-                {
-                    // Unknown object IDs fall through and are skipped without notice.
-                    switch (OID)
-                    {
-                        case Lcad.EObjectID.LCOBJ_TEXT:
-                            ImportText(acCurDb, acBlkTblRec, acTrans, hEnt);
-                            break;
-                        case Lcad.EObjectID.LCOBJ_POINT:
-                            ImportPoint(acCurDb, acBlkTblRec, acTrans, hEnt);
-                            break;
+                        try
+                        {
+                            // Unknown object IDs fall through and are skipped without notice.
+                            switch (OID)
+                            {
+                                case Lcad.EObjectID.LCOBJ_TEXT:
+                                    ImportText(acCurDb, acBlkTblRec, acTrans, hEnt);
+                                    break;
+                                case Lcad.EObjectID.LCOBJ_POINT:
+                                    ImportPoint(acCurDb, acBlkTblRec, acTrans, hEnt);
+                                    break;
                         
-                        case Lcad.EObjectID.LCOBJ_LINE:
-                            ImportLine(acCurDb, acBlkTblRec, acTrans, hEnt);
-                            break;
+                                case Lcad.EObjectID.LCOBJ_LINE:
+                                    ImportLine(acCurDb, acBlkTblRec, acTrans, hEnt);
+                                    break;
                        
-                        case Lcad.EObjectID.LCOBJ_POLYLINE:
-                            ImportPline(acCurDb, acBlkTblRec, acTrans, hEnt);
-                            break;
+                                case Lcad.EObjectID.LCOBJ_POLYLINE:
+                                    ImportPline(acCurDb, acBlkTblRec, acTrans, hEnt);
+                                    break;
                        
-                        case Lcad.EObjectID.LCOBJ_CIRCLE:
-                            ImportCircle(acCurDb, acBlkTblRec, acTrans, hEnt);
-                            break;
+                                case Lcad.EObjectID.LCOBJ_CIRCLE:
+                                    ImportCircle(acCurDb, acBlkTblRec, acTrans, hEnt);
+                                    break;
                         
-                        case Lcad.EObjectID.LCOBJ_ARC:
-                            ImportArc(acCurDb, acBlkTblRec, acTrans, hEnt);
-                            break;
+                                case Lcad.EObjectID.LCOBJ_ARC:
+                                    ImportArc(acCurDb, acBlkTblRec, acTrans, hEnt);
+                                    break;
                         
-                        case Lcad.EObjectID.LCOBJ_RECTANGLE:
-                            ImportRectangle(acCurDb, acBlkTblRec, acTrans, hEnt);
-                            break;
-                        case Lcad.EObjectID.LCOBJ_RPLAN:
-                            ImportRplan(acCurDb, acBlkTblRec, acTrans, hEnt);
-                            break;
-                        case Lcad.EObjectID.LCOBJ_FACE:
-                            ImportFace(acCurDb, acBlkTblRec, acTrans, hEnt);
-                            break;
+                                case Lcad.EObjectID.LCOBJ_RECTANGLE:
+                                    ImportRectangle(acCurDb, acBlkTblRec, acTrans, hEnt);
+                                    break;
+                                case Lcad.EObjectID.LCOBJ_RPLAN:
+                                    ImportRplan(acCurDb, acBlkTblRec, acTrans, hEnt);
+                                    break;
+                                case Lcad.EObjectID.LCOBJ_FACE:
+                                    ImportFace(acCurDb, acBlkTblRec, acTrans, hEnt);
+                                    break;
 
-                    }
-                }
-                catch
-                {
+                            }
+                        }
+                        catch
+                        {
                    
-                }
+                        }
 
-                hEnt=Lcad.BlockGetNextEnt(hPrj, hEnt);
+                        hEnt=Lcad.BlockGetNextEnt(hPrj, hEnt);
+                    }
+                    // Commit must come before ZoomExtents so the new entities count in the extents.
+                    acTrans.Commit();
+                }
             }
-            // Commit must come before ZoomExtents so the new entities count in the extents.
-            acTrans.Commit();
-            Lcad.DeleteDrawing(hDrw);
+            finally
+            {
+                // The native drawing is freed on every way out, a failure included.
+                Lcad.DeleteDrawing(hDrw);
+            }
             // ZoomExtents is called late-bound on the COM application object, so no COM interop
             // reference is needed.
             object obj = Application.AcadApplication;
@@ -252,13 +260,13 @@ namespace RC_Converter
                 case Lcad.EAlignMask.TA_RIGHTBOTTOM:
                     return AttachmentPoint.BottomRight;
                 
-                // Base-line alignments have no MText equivalent and map to MiddleMid and
-                // MiddleFit.
+                // Base-line alignments have no MText equivalent, which takes only the nine points
+                // above, and map to the bottom ones.
                 case Lcad.EAlignMask.TA_LEFTBASE:
-                    return AttachmentPoint.MiddleMid;
+                    return AttachmentPoint.BottomLeft;
                 
                 case Lcad.EAlignMask.TA_CENTERBASE:
-                    return AttachmentPoint.MiddleFit;
+                    return AttachmentPoint.BottomCenter;
 
             }
             return AttachmentPoint.MiddleCenter;

@@ -44,61 +44,67 @@ namespace RC_Converter
                 return;
             }
 
-            // Layers are created in their own committed transaction first. Entities assigned to
-            // them below can then resolve their layer names.
-            ImportLayers(hDrw);
-
-            // Entities are read from the handle returned for LCP_DRW_RPD, not from the drawing
-            // itself.
-            IntPtr hRpd = Lcad.PropGetHandle(hDrw, Lcad.LCP_DRW_RPD);
-            Lcad.PropGetInt(hRpd, Lcad.LCP_RPD_ORIENTATION);
-
-            Database acCurDb = Bricscad.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database; ;
-            // This transaction is not in a using block. If anything between here and Commit throws
-            // outside the per-entity try, it is never disposed and the native drawing is never
-            // deleted.
-            var acTrans = acCurDb.TransactionManager.StartTransaction();
-            var acBlkTbl = acTrans.GetObject(acCurDb.BlockTableId, OpenMode.ForRead) as BlockTable;
-            var acBlkTblRec = acTrans.GetObject(acBlkTbl[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
-
-            IntPtr hBlk = Lcad.BlockGetFirstEnt(hRpd);
-            while (hBlk != IntPtr.Zero)
+            try
             {
-                // An unrecognised type falls through every branch and is skipped without notice.
-                int type = Lcad.PropGetInt(hBlk, Lcad.LCP_OBJ_TYPE);
+                // Layers are created in their own committed transaction first. Entities assigned to
+                // them below can then resolve their layer names.
+                ImportLayers(hDrw);
 
-                // Any failure while importing one entity is swallowed, so one bad entity does not
-                // stop the rest of the file. Entities appended before the failure point stay in
-                // the transaction.
-                try
+                // Entities are read from the handle returned for LCP_DRW_RPD, not from the drawing
+                // itself.
+                IntPtr hRpd = Lcad.PropGetHandle(hDrw, Lcad.LCP_DRW_RPD);
+                Lcad.PropGetInt(hRpd, Lcad.LCP_RPD_ORIENTATION);
+
+                Database acCurDb = Bricscad.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database; ;
+                // The transaction is disposed, and the native drawing deleted, on every way out.
+                using (var acTrans = acCurDb.TransactionManager.StartTransaction())
                 {
-                    if (type == Lcad.LC_OT_TEXT)
-                        ImportText(acCurDb, acBlkTblRec, acTrans, hBlk);
-                    else if (type == Lcad.LC_OT_POINT)
-                        ImportPoint(acCurDb, acBlkTblRec, acTrans, hBlk);
-                    else if (type == Lcad.LC_OT_LINE)
-                        ImportLine(acCurDb, acBlkTblRec, acTrans, hBlk);
-                    else if (type == Lcad.LC_OT_PLINE)
-                        ImportPline(acCurDb, acBlkTblRec, acTrans, hBlk);
-                    else if (type == Lcad.LC_OT_CIRCLE)
-                        ImportCircle(acCurDb, acBlkTblRec, acTrans, hBlk);
-                    else if (type == Lcad.LC_OT_ARC)
-                        ImportArc(acCurDb, acBlkTblRec, acTrans, hBlk);
-                    else if (type == Lcad.LC_OT_RECTANGLE)
-                        ImportRectangle(acCurDb, acBlkTblRec, acTrans, hBlk);
-                    else if (type == Lcad.LC_OT_RPLAN)
-                        ImportRplan(acCurDb, acBlkTblRec, acTrans, hBlk);
-                    else if (type == Lcad.LC_OT_FACE)
-                        ImportFace(acCurDb, acBlkTblRec, acTrans, hBlk);
+                    var acBlkTbl = acTrans.GetObject(acCurDb.BlockTableId, OpenMode.ForRead) as BlockTable;
+                    var acBlkTblRec = acTrans.GetObject(acBlkTbl[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
+
+                    IntPtr hBlk = Lcad.BlockGetFirstEnt(hRpd);
+                    while (hBlk != IntPtr.Zero)
+                    {
+                        // An unrecognised type falls through every branch and is skipped without notice.
+                        int type = Lcad.PropGetInt(hBlk, Lcad.LCP_OBJ_TYPE);
+
+                        // Any failure while importing one entity is swallowed, so one bad entity does not
+                        // stop the rest of the file. Entities appended before the failure point stay in
+                        // the transaction.
+                        try
+                        {
+                            if (type == Lcad.LC_OT_TEXT)
+                                ImportText(acCurDb, acBlkTblRec, acTrans, hBlk);
+                            else if (type == Lcad.LC_OT_POINT)
+                                ImportPoint(acCurDb, acBlkTblRec, acTrans, hBlk);
+                            else if (type == Lcad.LC_OT_LINE)
+                                ImportLine(acCurDb, acBlkTblRec, acTrans, hBlk);
+                            else if (type == Lcad.LC_OT_PLINE)
+                                ImportPline(acCurDb, acBlkTblRec, acTrans, hBlk);
+                            else if (type == Lcad.LC_OT_CIRCLE)
+                                ImportCircle(acCurDb, acBlkTblRec, acTrans, hBlk);
+                            else if (type == Lcad.LC_OT_ARC)
+                                ImportArc(acCurDb, acBlkTblRec, acTrans, hBlk);
+                            else if (type == Lcad.LC_OT_RECTANGLE)
+                                ImportRectangle(acCurDb, acBlkTblRec, acTrans, hBlk);
+                            else if (type == Lcad.LC_OT_RPLAN)
+                                ImportRplan(acCurDb, acBlkTblRec, acTrans, hBlk);
+                            else if (type == Lcad.LC_OT_FACE)
+                                ImportFace(acCurDb, acBlkTblRec, acTrans, hBlk);
+                        }
+                        catch { }
+
+                        hBlk = Lcad.BlockGetNextEnt(hRpd, hBlk);
+                    }
+
+                    // Commit comes before DeleteDrawing. All native reads are finished by this point.
+                    acTrans.Commit();
                 }
-                catch { }
-
-                hBlk = Lcad.BlockGetNextEnt(hRpd, hBlk);
             }
-
-            // Commit comes before DeleteDrawing. All native reads are finished by this point.
-            acTrans.Commit();
-            Lcad.DeleteDrawing(hDrw);
+            finally
+            {
+                Lcad.DeleteDrawing(hDrw);
+            }
 
             // ZoomExtents is called late-bound through reflection on the COM application object.
             // It runs after the commit so the new entities are included in the extents.
@@ -214,10 +220,11 @@ namespace RC_Converter
                 return AttachmentPoint.BottomCenter;
             else if (Alignement == Lcad.LC_TXT_BOTTOM_RIGHT) 
                 return AttachmentPoint.BottomRight;
+            // MText takes only the nine points above, so the baseline codes map to the bottom ones.
             else if (Alignement == Lcad.LC_TXT_BASELINE_LEFT) 
-                return AttachmentPoint.MiddleMid;
+                return AttachmentPoint.BottomLeft;
             else if (Alignement == Lcad.LC_TXT_BASELINE_RIGHT) 
-                return AttachmentPoint.MiddleFit;
+                return AttachmentPoint.BottomRight;
 
             return AttachmentPoint.MiddleCenter;
         }

@@ -35,14 +35,15 @@ namespace RC_Converter
 
             if (fd.ShowDialog() == Legacy.DialogResult.OK)
             {
-                // Any failure during selection or writing is swallowed, so the command ends
-                // without a message and no file may be written.
+                // A failure during selection or writing, a failed save included, is reported to
+                // the user.
                 try
                 {
                     Select(fd.Filename);
                 }
                 catch
                 {
+                    Legacy.MessageBox.Show("Datoteka nije snimljena!", "RoadCAD");
                 }
             }
         }
@@ -63,80 +64,88 @@ namespace RC_Converter
                     //-------------------------------------------- RadPro Init
                     Lcad.Initialize();
                     IntPtr hDrw = Lcad.CreateDrawing();
-                    // Every entity goes into this first block handle, which is then linked to the
-                    // drawing before the save.
-                    IntPtr hBlock1 = Lcad.DrwGetFirstObject(hDrw, idBlock);
-                    //ExportLayer
-                    ExportLayer(acTrans, acCurDb, hDrw);
-
-                    // The type checks are not exclusive: an object that matches more than one cast
-                    // is exported once for each match. Types with no check here are skipped.
-                    foreach (SelectedObject item in acSSet)
+                    try
                     {
-                        if ((item!= null))
+                        // Every entity goes into this first block handle, which is then linked to the
+                        // drawing before the save.
+                        IntPtr hBlock1 = Lcad.DrwGetFirstObject(hDrw, idBlock);
+                        //ExportLayer
+                        ExportLayer(acTrans, acCurDb, hDrw);
+
+                        // The type checks are not exclusive: an object that matches more than one cast
+                        // is exported once for each match. Types with no check here are skipped.
+                        foreach (SelectedObject item in acSSet)
                         {
-
-                            DBPoint point = acTrans.GetObject(item.ObjectId, OpenMode.ForRead) as DBPoint;
-                            if (point != null)
+                            if ((item!= null))
                             {
-                                ExportPoint(hBlock1, point);
-                            }
 
-                            Polyline polyline = acTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Polyline;
-                            if (polyline != null)
-                            {
-                                ExportPolyline2d(hBlock1, polyline);
-                            }
+                                DBPoint point = acTrans.GetObject(item.ObjectId, OpenMode.ForRead) as DBPoint;
+                                if (point != null)
+                                {
+                                    ExportPoint(hBlock1, point);
+                                }
 
-                            Polyline3d pline3d = acTrans.GetObject((item.ObjectId), OpenMode.ForRead) as Polyline3d;
-                            if (pline3d != null)
-                            {
-                                ExportPolyline3d(hBlock1, pline3d, acTrans);
-                            }
+                                Polyline polyline = acTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Polyline;
+                                if (polyline != null)
+                                {
+                                    ExportPolyline2d(hBlock1, polyline);
+                                }
 
-                            Circle circle = acTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Circle;
-                            if (circle != null)
-                            {
-                                ExportCircle(hBlock1, circle);
-                            }
+                                Polyline3d pline3d = acTrans.GetObject((item.ObjectId), OpenMode.ForRead) as Polyline3d;
+                                if (pline3d != null)
+                                {
+                                    ExportPolyline3d(hBlock1, pline3d, acTrans);
+                                }
 
-                            Arc arc = acTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Arc;
-                            if (arc != null)
-                            {
-                                ExportArc(hBlock1, arc);
-                            }
+                                Circle circle = acTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Circle;
+                                if (circle != null)
+                                {
+                                    ExportCircle(hBlock1, circle);
+                                }
 
-                            MText mtext = acTrans.GetObject(item.ObjectId, OpenMode.ForRead) as MText;
-                            if (mtext != null)
-                            {
-                                ExportMText(hBlock1, mtext);
-                            }
+                                Arc arc = acTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Arc;
+                                if (arc != null)
+                                {
+                                    ExportArc(hBlock1, arc);
+                                }
 
-                            Line line = acTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Line;
-                            if (line != null)
-                            {
-                                ExportLine(hBlock1, line);
-                            }
+                                MText mtext = acTrans.GetObject(item.ObjectId, OpenMode.ForRead) as MText;
+                                if (mtext != null)
+                                {
+                                    ExportMText(hBlock1, mtext);
+                                }
 
-                            Face face = acTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Face;
-                            if (face != null)
-                            {
-                                ExportFace(hBlock1, face);
+                                Line line = acTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Line;
+                                if (line != null)
+                                {
+                                    ExportLine(hBlock1, line);
+                                }
+
+                                Face face = acTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Face;
+                                if (face != null)
+                                {
+                                    ExportFace(hBlock1, face);
+                                }
                             }
                         }
+
+                        // Commit only ends the read transaction; nothing in the drawing was opened for
+                        // write.
+                        acTrans.Commit();
+
+                        //-------------------------------------------- RadPro Exit
+                        Lcad.PropPutHandle(hDrw, idEntityBlockLink, hBlock1);
+                        // The save must come before the drawing is deleted and the library is
+                        // uninitialized, since both release the handle being written. A failed save is
+                        // thrown to Run.
+                        if (!Lcad.DrwSave(hDrw, FileName, false, IntPtr.Zero)) throw new System.IO.IOException(FileName);
                     }
-
-                    // Commit only ends the read transaction; nothing in the drawing was opened for
-                    // write.
-                    acTrans.Commit();
-
-                    //-------------------------------------------- RadPro Exit
-                    Lcad.PropPutHandle(hDrw, idEntityBlockLink, hBlock1);
-                    // The save must come before the drawing is deleted and the library is
-                    // uninitialized, since both release the handle being written.
-                    Lcad.DrwSave(hDrw, FileName, false, IntPtr.Zero);
-                    Lcad.DeleteDrawing(hDrw);
-                    Lcad.Uninitialize(false);
+                    finally
+                    {
+                        // Run on every way out, a failure included.
+                        Lcad.DeleteDrawing(hDrw);
+                        Lcad.Uninitialize(false);
+                    }
                 }
             }
         }
@@ -176,9 +185,10 @@ namespace RC_Converter
         private void ExportPolyline2d(IntPtr hBlock, Polyline Pline)
         {
             Int32 vertexcount = Pline.NumberOfVertices;
-            IntPtr lwpline = Lcad.BlockAddPolyline(hBlock, 0, false, false);
-            // Each vertex carries the bulge of the segment that starts at it. All vertices share
-            // the single elevation of the 2D polyline.
+            IntPtr lwpline = Lcad.BlockAddPolyline(hBlock, 0, Pline.Closed, false);
+            // Each vertex carries the bulge of the segment that starts at it, the last one that of
+            // the closing segment of a closed polyline. All vertices share the single elevation of
+            // the 2D polyline.
             for (int i = 0; i < vertexcount; i++)
             {
                 Point2d segment = Pline.GetPoint2dAt(i);
@@ -222,9 +232,9 @@ namespace RC_Converter
         private void ExportArc(IntPtr hBlock, Arc Luk)
         {
             // The library takes a start angle and a sweep, while the arc gives start and end. For
-            // example, start 0.5 rad and end 2.0 rad give a sweep of 1.5. The difference is not
-            // wrapped, so an arc that passes angle 0 gives a negative sweep.
-            IntPtr arc = Lcad.BlockAddArc(hBlock, Luk.Center.X, Luk.Center.Y, Luk.Radius, Luk.StartAngle, (Luk.EndAngle - Luk.StartAngle));
+            // example, start 0.5 rad and end 2.0 rad give a sweep of 1.5. TotalAngle is that
+            // counter-clockwise sweep also for an arc that passes angle 0.
+            IntPtr arc = Lcad.BlockAddArc(hBlock, Luk.Center.X, Luk.Center.Y, Luk.Radius, Luk.StartAngle, Luk.TotalAngle);
             Lcad.PropPutFloat(arc,idElevation,Luk.Center.Z);
             Lcad.PropPutInt(arc,idObjectColor, Luk.ColorIndex);
             Lcad.PropPutStr(arc, idEntityLayer, Luk.Layer);
@@ -289,14 +299,21 @@ namespace RC_Converter
 
         private void ExportFace(IntPtr hBlock, Face face)
         {
-            // Only the first three corners are exported, so a four-sided face loses its fourth
-            // corner.
+            // A library face has three corners, so a four-sided face goes out as two: the first
+            // three corners, then the first, third and fourth. A triangle repeats its third corner.
             Point3d point1 = face.GetVertexAt(0);
             Point3d point2 = face.GetVertexAt(1);
             Point3d point3 = face.GetVertexAt(2);
+            Point3d point4 = face.GetVertexAt(3);
             IntPtr _face = Lcad.BlockAddFace(hBlock, 0, point1.X, point1.Y, point1.Z, point2.X, point2.Y, point2.Z, point3.X, point3.Y, point3.Z);
             Lcad.PropPutInt(_face, idObjectColor, face.ColorIndex);
             Lcad.PropPutStr(_face, idEntityLayer, face.Layer);
+            if (!point4.IsEqualTo(point3))
+            {
+                _face = Lcad.BlockAddFace(hBlock, 0, point1.X, point1.Y, point1.Z, point3.X, point3.Y, point3.Z, point4.X, point4.Y, point4.Z);
+                Lcad.PropPutInt(_face, idObjectColor, face.ColorIndex);
+                Lcad.PropPutStr(_face, idEntityLayer, face.Layer);
+            }
         }
         private void ExportMesh(IntPtr hBlock, Face mesh) //eksperimentalni
         {

@@ -55,48 +55,54 @@ namespace RC_Converter
                 return;
             }
 
-            // Layers go in and are committed in their own transaction before any entity refers to
-            // them by name.
-            this.ImportLayers(hDrw);
-
-            IntPtr hBlk = Lcad.PropGetHandle(hDrw, 3151);
-            int NUM_ENT = Lcad.PropGetInt(hBlk, 4821);
-
-            Document acDoc = Application.DocumentManager.MdiActiveDocument;
-            Database acCurDb = acDoc.Database;
-
-            // This transaction is not disposed, so an exception outside the per-entity try would
-            // leave it open.
-            Transaction acTrans = acCurDb.TransactionManager.StartTransaction();
-
-            BlockTable acBlkTbl = acTrans.GetObject(acCurDb.BlockTableId, OpenMode.ForRead) as BlockTable;
-            BlockTableRecord acBlkTblRec = acTrans.GetObject(acBlkTbl[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
-
-            IntPtr hEnt = Lcad.BlockGetFirstEnt(hBlk);
-            while (hEnt != IntPtr.Zero)
+            try
             {
-                // The type code selects the importer. Codes without a branch are skipped without
-                // any message.
-                int type = Lcad.PropGetInt(hEnt, 5030);
-                try
+                // Layers go in and are committed in their own transaction before any entity refers to
+                // them by name.
+                this.ImportLayers(hDrw);
+
+                IntPtr hBlk = Lcad.PropGetHandle(hDrw, 3151);
+                int NUM_ENT = Lcad.PropGetInt(hBlk, 4821);
+
+                Document acDoc = Application.DocumentManager.MdiActiveDocument;
+                Database acCurDb = acDoc.Database;
+
+                // The transaction is disposed, and the Lcad drawing deleted, on every way out.
+                using (Transaction acTrans = acCurDb.TransactionManager.StartTransaction())
                 {
-                    if (type == 110) this.ImportText(acCurDb, acBlkTblRec, acTrans, hEnt);
-                    else if (type == 107) this.ImportPoint(acCurDb, acBlkTblRec, acTrans, hEnt);
-                    else if (type == 101) this.ImportLine(acCurDb, acBlkTblRec, acTrans, hEnt);
-                    else if (type == 102)  this.ImportPline(acCurDb, acBlkTblRec, acTrans, hEnt);
-                    else if (type == 103)  this.ImportCircle(acCurDb, acBlkTblRec, acTrans, hEnt);
-                    else if (type == 104) this.ImportArc(acCurDb, acBlkTblRec, acTrans, hEnt);
-                    else if (type == 118) this.ImportRectangle(acCurDb, acBlkTblRec, acTrans, hEnt);
-                    else if (type == 141) this.ImportRplan(acCurDb, acBlkTblRec, acTrans, hEnt);
-                    else if (type == 126) this.ImportFace(acCurDb, acBlkTblRec, acTrans, hEnt);
+                    BlockTable acBlkTbl = acTrans.GetObject(acCurDb.BlockTableId, OpenMode.ForRead) as BlockTable;
+                    BlockTableRecord acBlkTblRec = acTrans.GetObject(acBlkTbl[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
+
+                    IntPtr hEnt = Lcad.BlockGetFirstEnt(hBlk);
+                    while (hEnt != IntPtr.Zero)
+                    {
+                        // The type code selects the importer. Codes without a branch are skipped without
+                        // any message.
+                        int type = Lcad.PropGetInt(hEnt, 5030);
+                        try
+                        {
+                            if (type == 110) this.ImportText(acCurDb, acBlkTblRec, acTrans, hEnt);
+                            else if (type == 107) this.ImportPoint(acCurDb, acBlkTblRec, acTrans, hEnt);
+                            else if (type == 101) this.ImportLine(acCurDb, acBlkTblRec, acTrans, hEnt);
+                            else if (type == 102)  this.ImportPline(acCurDb, acBlkTblRec, acTrans, hEnt);
+                            else if (type == 103)  this.ImportCircle(acCurDb, acBlkTblRec, acTrans, hEnt);
+                            else if (type == 104) this.ImportArc(acCurDb, acBlkTblRec, acTrans, hEnt);
+                            else if (type == 118) this.ImportRectangle(acCurDb, acBlkTblRec, acTrans, hEnt);
+                            else if (type == 141) this.ImportRplan(acCurDb, acBlkTblRec, acTrans, hEnt);
+                            else if (type == 126) this.ImportFace(acCurDb, acBlkTblRec, acTrans, hEnt);
+                        }
+                        catch { }
+                        hEnt = Lcad.BlockGetNextEnt(hBlk, hEnt);
+                    }
+                    // Committing before DeleteDrawing means every value has already been copied out of the
+                    // Lcad handles.
+                    acTrans.Commit();
                 }
-                catch { }
-                hEnt = Lcad.BlockGetNextEnt(hBlk, hEnt);
             }
-            // Committing before DeleteDrawing means every value has already been copied out of the
-            // Lcad handles.
-            acTrans.Commit();
-            Lcad.DeleteDrawing(hDrw);
+            finally
+            {
+                Lcad.DeleteDrawing(hDrw);
+            }
             // ZoomExtents is called late-bound on the application object, so a missing member only
             // shows up at run time.
             object obj = Application.ZcadApplication;
@@ -204,8 +210,10 @@ namespace RC_Converter
                 case 0: return AttachmentPoint.BottomLeft;
                 case 1: return AttachmentPoint.BottomCenter;
                 case 2: return AttachmentPoint.BottomRight;
-                case 11: return AttachmentPoint.BaseRight;
-                case 12: return AttachmentPoint.BaseLeft;
+                // MText takes only the nine points above, so the baseline codes 11 (left) and 12
+                // (centre) map to the bottom ones.
+                case 11: return AttachmentPoint.BottomLeft;
+                case 12: return AttachmentPoint.BottomCenter;
                 default: return AttachmentPoint.MiddleCenter;
             }
         }
