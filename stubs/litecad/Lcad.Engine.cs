@@ -2,8 +2,8 @@ using System;
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// The LiteCAD engine's C# declarations that 003 and 005 call, bound to the engine stand-in in this
-/// folder (served as libLitecad64.so for "Litecad64.dll"). Ids and kinds: shared/litecad.md.
+/// The LiteCAD engine's C# declarations that the AutoCAD and ZwCAD builds call, bound to the engine
+/// stand-in in this folder (served as libLitecad64.so for "Litecad64.dll"). Ids and kinds: shared/litecad.md.
 /// </summary>
 public static partial class Lcad {
     [DllImport("Litecad64.dll", EntryPoint = "lcInitialize", ExactSpelling = true, CharSet = CharSet.Unicode)]

@@ -3,8 +3,8 @@
  * A small working replacement: drawings live in memory (layers, one entity block, entities with
  * typed properties, polyline and road-plan vertices) and are saved to and loaded from a plain text
  * file of this stand-in's own format. Ids and kinds: shared/litecad.md.
- * The "lc..." entry points take UTF-16 strings (CharSet.Unicode); the plain ones, bound by 004's
- * Lcad.dll.cs, take and return UTF-8.
+ * The "lc..." entry points take UTF-16 strings (CharSet.Unicode); the plain ones, bound by the
+ * BricsCAD build's Lcad.cs, take and return UTF-8.
  */
 #define _GNU_SOURCE
 #include <locale.h>
@@ -456,7 +456,8 @@ API void *lcRPlanGetVer(void *hRoad, int i)
     return r && i >= 0 && i < r->nitems ? r->items[i] : NULL;
 }
 
-/* 004's lcad.dll names: the same calls, strings in UTF-8; PropGetStr returns a malloc'd copy. */
+/* The BricsCAD build's lcad.dll names: the same calls, strings in UTF-8; PropGetStr returns a
+   malloc'd copy. */
 API void *CreateDrawing(void) { return lcCreateDrawing(); }
 API int DeleteDrawing(void *hDrw) { return lcDeleteDrawing(hDrw); }
 API int DrwLoad(void *hDrw, const char *fileName, void *hWnd) { return hDrw && with_c_locale(0, hDrw, fileName); }

@@ -40,19 +40,19 @@ public class ConverterJobsTests
 	}
 
 	[Theory]
-	[InlineData("003")]
-	[InlineData("004")]
-	[InlineData("005")]
-	public void ImportAddsTheLayersAndEveryKind(string part)
+	[InlineData("AutoCAD")]
+	[InlineData("BricsCAD")]
+	[InlineData("ZwCAD")]
+	public void ImportAddsTheLayersAndEveryKind(string host)
 	{
-		HostRun run = HostRun.Start(part, "RC_Import", HostRun.Sample);
+		HostRun run = HostRun.Start(host, "RC_Import", HostRun.Sample);
 		Assert.Contains("Zoom extents", run.Output);
 		AssertSample(run.Drawings.Single());
 	}
 
 	[Theory]
-	[InlineData("003", "003")]
-	[InlineData("005", "004")]
+	[InlineData("AutoCAD", "AutoCAD")]
+	[InlineData("ZwCAD", "BricsCAD")]
 	public void ExportedDrawingImportsAsTheSameEntities(string exporter, string importer)
 	{
 		string file = HostRun.NewFile(null);
@@ -68,12 +68,12 @@ public class ConverterJobsTests
 	}
 
 	[Theory]
-	[InlineData("003")]
-	[InlineData("004")]
-	[InlineData("005")]
-	public void ImportOfAMissingFileShowsTheMessageAndAddsNothing(string part)
+	[InlineData("AutoCAD")]
+	[InlineData("BricsCAD")]
+	[InlineData("ZwCAD")]
+	public void ImportOfAMissingFileShowsTheMessageAndAddsNothing(string host)
 	{
-		HostRun run = HostRun.Start(part, "RC_Import", HostRun.NewFile(null));
+		HostRun run = HostRun.Start(host, "RC_Import", HostRun.NewFile(null));
 		Assert.True(run.MessageShown);
 		Assert.Equal(new[] { "Layer 0 colour=7" }, run.Drawings.Single());
 		Assert.DoesNotContain("Zoom extents", run.Output);

@@ -21,11 +21,11 @@ public class ConverterRulesTests
 	}
 
 	[Fact]
-	public void Import003MapsAlignmentCodesAndExportMapsThemBack()
+	public void AutoCADImportMapsAlignmentCodesAndExportMapsThemBack()
 	{
 		string file = HostRun.NewFile(Texts(0, 1, 2, 3, 4, 5, 6, 7, 8, 11, 12, 9));
 		string exported = HostRun.NewFile(null);
-		HostRun run = HostRun.Start("003", "RC_Import", file, "RC_Export", exported);
+		HostRun run = HostRun.Start("AutoCAD", "RC_Import", file, "RC_Export", exported);
 		Assert.Equal(new[] { "BottomLeft", "BottomCenter", "BottomRight", "MiddleLeft", "MiddleCenter", "MiddleRight",
 			"TopLeft", "TopCenter", "TopRight", "BottomLeft", "BottomCenter", "MiddleCenter" }, Attachments(run));
 		Assert.EndsWith("text \"  t0\"", run.Drawings.First().First(l => l.StartsWith("MText")));
@@ -34,32 +34,32 @@ public class ConverterRulesTests
 	}
 
 	[Theory]
-	[InlineData("004", "BottomLeft", "BottomRight")]
-	[InlineData("005", "BottomLeft", "BottomCenter")]
-	public void BaseLineCodesMapByBuild(string part, string code11, string code12)
+	[InlineData("BricsCAD", "BottomLeft", "BottomRight")]
+	[InlineData("ZwCAD", "BottomLeft", "BottomCenter")]
+	public void BaseLineCodesMapByBuild(string host, string code11, string code12)
 	{
-		HostRun run = HostRun.Start(part, "RC_Import", HostRun.NewFile(Texts(11, 12, 10)));
+		HostRun run = HostRun.Start(host, "RC_Import", HostRun.NewFile(Texts(11, 12, 10)));
 		Assert.Equal(new[] { code11, code12, "MiddleCenter" }, Attachments(run));
 	}
 
 	[Theory]
-	[InlineData("003")]
-	[InlineData("005")]
-	public void ExportWritesTheCounterClockwiseSweepOfAnArcAcrossAngleZero(string part)
+	[InlineData("AutoCAD")]
+	[InlineData("ZwCAD")]
+	public void ExportWritesTheCounterClockwiseSweepOfAnArcAcrossAngleZero(string host)
 	{
 		string exported = HostRun.NewFile(null);
-		HostRun.Start(part, "RC_Import", HostRun.NewFile("ENT 104\nS 5020 L\nF 5234 2\nF 5235 5.5\nF 5236 1.5\n"), "RC_Export", exported);
+		HostRun.Start(host, "RC_Import", HostRun.NewFile("ENT 104\nS 5020 L\nF 5234 2\nF 5235 5.5\nF 5236 1.5\n"), "RC_Export", exported);
 		string sweep = File.ReadAllLines(exported).Single(l => l.StartsWith("F 5236 "));
 		Assert.Equal(1.5, double.Parse(sweep.Substring(7), CultureInfo.InvariantCulture), 9);
 	}
 
 	[Fact]
-	public void Import003SamplesRoadPlansAndDrawsRectangles()
+	public void AutoCADImportSamplesRoadPlansAndDrawsRectangles()
 	{
 		string curve = "ENT 141\nS 5020 L\nVER\nF 10041 0\nF 10042 0\nVER\nF 10041 100\nF 10042 0\nF 10045 50\nF 10054 20\nF 10059 90\nF 10060 110\nVER\nF 10041 100\nF 10042 100\n";
 		string straight = "ENT 141\nS 5020 L\nVER\nF 10041 0\nF 10042 0\nVER\nF 10041 50\nF 10042 50\nVER\nF 10041 100\nF 10042 0\n";
 		string rectangle = "ENT 118\nS 5020 L\nF 5371 -1\nF 5372 2\nF 5374 6\nF 5375 3\n";
-		HostRun run = HostRun.Start("003", "RC_Import", HostRun.NewFile(curve + straight + rectangle));
+		HostRun run = HostRun.Start("AutoCAD", "RC_Import", HostRun.NewFile(curve + straight + rectangle));
 		string[] lines = run.Drawings.Single().Skip(2).ToArray();
 
 		string[] road = Regex.Matches(lines[0], @"\([^)]*\)").Cast<Match>().Select(m => m.Value).ToArray();

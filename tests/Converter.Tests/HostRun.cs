@@ -27,10 +27,9 @@ class HostRun
 		}
 	}
 
-	public static HostRun Start(string part, params string[] input)
+	public static HostRun Start(string host, params string[] input)
 	{
-		string host = part == "003" ? "AutoCAD" : part == "004" ? "BricsCAD" : "ZwCAD";
-		string dir = Path.Combine(Root(), part + "_RCConverter", "bin", Configuration(), "net48");
+		string dir = Path.Combine(Root(), "RC_Converter", host, "bin", Configuration(), "net48");
 		ProcessStartInfo start = new ProcessStartInfo("mono", host + ".Host.exe RC_Converter.dll");
 		start.WorkingDirectory = dir;
 		start.UseShellExecute = false;
