@@ -75,12 +75,12 @@ public class Lcad
     public const int LCP_PV_X = 10001;
     public const int LCP_PV_Y = 10002;
     public const int LCP_PV_Z = 10003;
-    public const int LCP_PV_POSITION_VERTICAL = 10041;
-    public const int LCP_PV_POSITION_VERTICAL_END = 10042;
-    public const int LCP_PV_STABILISATION = 10045;
-    public const int LCP_PV_EXPANSION = 10054;
-    public const int LCP_PV_EYONDWIDTH = 10059;
-    public const int LCP_PV_OFFSET_LEFT = 10060;
+    public const int LCP_RPV_POINT_X = 10041;
+    public const int LCP_RPV_POINT_Y = 10042;
+    public const int LCP_RPV_ARC = 10045;
+    public const int LCP_RPV_LENGTH = 10054;
+    public const int LCP_RPV_DIST1 = 10059;
+    public const int LCP_RPV_DIST2 = 10060;
 
     public const int LCP_REC_CENTER_X = 5371; // Rectangle center
     public const int LCP_REC_CENTER_Y = 5372; // Rectangle center
@@ -110,7 +110,7 @@ public class Lcad
     public const int LCP_DRW_RPD = 3151;
 
     public const int LCP_RPD_ORIENTATION = 4821;
-    public const int LCP_RPD_VERTICALS_COUNT = 6311;
+    public const int LCP_RPD_VERTICES_COUNT = 6311;
     public const int LCP_RPD_LENGTH = 6301;
 
 

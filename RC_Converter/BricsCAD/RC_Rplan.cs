@@ -43,38 +43,37 @@ namespace RC_Converter
 
 				
 
-				int cnt = Lcad.PropGetInt(hRoad, Lcad.LCP_RPD_VERTICALS_COUNT);
+				int cnt = Lcad.PropGetInt(hRoad, Lcad.LCP_RPD_VERTICES_COUNT);
 				{
-					// The first and last verticals are skipped. Their points come from distance 0
+					// The first and last vertices are skipped. Their points come from distance 0
 					// and from LCP_RPD_LENGTH.
 					for (int i = 1; i < cnt - 1; i++)
 					{
 
 						IntPtr hVer = Lcad.RPlanGetVer(hRoad, i);
 
-						double stabil = Lcad.PropGetFloat(hVer, Lcad.LCP_PV_STABILISATION);
-						double exceed = Lcad.PropGetFloat(hVer, Lcad.LCP_PV_EXPANSION); //širenje
-						double L = Lcad.PropGetFloat(hVer, Lcad.LCP_PV_EYONDWIDTH);
-						Lcad.PropGetFloat(hVer, Lcad.LCP_PV_OFFSET_LEFT);
+						double radius = Lcad.PropGetFloat(hVer, Lcad.LCP_RPV_ARC);
+						double curveLength = Lcad.PropGetFloat(hVer, Lcad.LCP_RPV_LENGTH);
+						double curveStart = Lcad.PropGetFloat(hVer, Lcad.LCP_RPV_DIST1);
+						Lcad.PropGetFloat(hVer, Lcad.LCP_RPV_DIST2);
 
-						if (stabil > 0)
+						if (radius > 0)
 						{
 							
-							double val1 = Lcad.PropGetFloat(hVer, Lcad.LCP_PV_EYONDWIDTH);
-							Lcad.RPlanGetPoint(hRoad, val1, out X, out Y, out Z, out flag);
+							double dist1 = Lcad.PropGetFloat(hVer, Lcad.LCP_RPV_DIST1);
+							Lcad.RPlanGetPoint(hRoad, dist1, out X, out Y, out Z, out flag);
 
 							Lista.Add(new Point2D(X, Y));
 
 
 
-							// The interpolated points land between the two added points. Arguments
-							// are passed positionally: L is passed as the start distance and
-							// exceed as the span.
-							Interpolate(Lista,hRoad, L, exceed,n);
+							// The interpolated points land between the two added points, along the
+							// curve from its start station over its length.
+							Interpolate(Lista,hRoad, curveStart, curveLength,n);
 							
 							
-							double val2 = Lcad.PropGetFloat(hVer, Lcad.LCP_PV_OFFSET_LEFT);
-							Lcad.RPlanGetPoint(hRoad, val2, out X, out Y, out Z, out flag);
+							double dist2 = Lcad.PropGetFloat(hVer, Lcad.LCP_RPV_DIST2);
+							Lcad.RPlanGetPoint(hRoad, dist2, out X, out Y, out Z, out flag);
 							Lista.Add(new Point2D(X, Y));
 
 						}
@@ -82,8 +81,8 @@ namespace RC_Converter
 							
 						else
 						{
-							X = Lcad.PropGetFloat(hVer, Lcad.LCP_PV_POSITION_VERTICAL);
-							Y = Lcad.PropGetFloat(hVer, Lcad.LCP_PV_POSITION_VERTICAL_END);
+							X = Lcad.PropGetFloat(hVer, Lcad.LCP_RPV_POINT_X);
+							Y = Lcad.PropGetFloat(hVer, Lcad.LCP_RPV_POINT_Y);
 							Lista.Add(new Point2D(X, Y));
 						}
 
@@ -97,8 +96,8 @@ namespace RC_Converter
 				}
 
 				// The last point is sampled at the full road length.
-				double val4 = Lcad.PropGetFloat(hRoad, Lcad.LCP_RPD_LENGTH);
-				Lcad.RPlanGetPoint(hRoad, val4, out X, out Y, out Z, out flag);
+				double roadLength = Lcad.PropGetFloat(hRoad, Lcad.LCP_RPD_LENGTH);
+				Lcad.RPlanGetPoint(hRoad, roadLength, out X, out Y, out Z, out flag);
 				Lista.Add(new Point2D(X, Y));
 				return Lista;
 			}
