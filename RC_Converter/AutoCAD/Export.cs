@@ -181,9 +181,9 @@ namespace RC_Converter
         {
             // The point is created in 2D; its Z is stored separately as property 5051.
             IntPtr hPoint = Lcad.BlockAddPoint(hBlock, Tacka.Position.X, Tacka.Position.Y);
-            Lcad.PropPutFloat(hPoint, 5051, Tacka.Position.Z);
-            Lcad.PropPutInt(hPoint, 5004, Tacka.ColorIndex);
-            Lcad.PropPutStr(hPoint, 5020, Tacka.Layer);
+            Lcad.PropPutFloat(hPoint, Lcad.EPropID.LC3IDPROP_PNT_Z, Tacka.Position.Z);
+            Lcad.PropPutInt(hPoint, Lcad.EPropID.LCPROP_ENT_COLOR, Tacka.ColorIndex);
+            Lcad.PropPutStr(hPoint, Lcad.EPropID.LCPROP_ENT_LAYER, Tacka.Layer);
         }
 
         void ExportLine(IntPtr hBlock, Autodesk.AutoCAD.DatabaseServices.Line Linija)
@@ -194,10 +194,10 @@ namespace RC_Converter
 
             // The start and end heights go into separate properties, so a sloped line keeps both Z
             // values.
-            Lcad.PropPutFloat(hLine, 5133, Linija.StartPoint.Z);
-            Lcad.PropPutFloat(hLine, 5136, Linija.EndPoint.Z);
-            Lcad.PropPutInt(hLine, 5004, Linija.ColorIndex);
-            Lcad.PropPutStr(hLine, 5020, Linija.Layer);
+            Lcad.PropPutFloat(hLine, Lcad.EPropID.LC3IDPROP_LINE_Z1, Linija.StartPoint.Z);
+            Lcad.PropPutFloat(hLine, Lcad.EPropID.LC3IDPROP_LINE_Z2, Linija.EndPoint.Z);
+            Lcad.PropPutInt(hLine, Lcad.EPropID.LCPROP_ENT_COLOR, Linija.ColorIndex);
+            Lcad.PropPutStr(hLine, Lcad.EPropID.LCPROP_ENT_LAYER, Linija.Layer);
 
         }
 
@@ -220,14 +220,14 @@ namespace RC_Converter
                 // indexes GetBulgeAt.
                 Lcad.PropPutFloat(hPlineVertex, 10021, Pline.GetBulgeAt(idx));
                 // Tacka 3D
-                Lcad.PropPutFloat(hPlineVertex, 10003, Pline.Elevation);
+                Lcad.PropPutFloat(hPlineVertex, Lcad.EPropID.LC3IDPROP_VRTX_Z, Pline.Elevation);
             }
             Lcad.PlineEnd(hPlinegon);
-            Lcad.PropPutInt(hPlinegon, 5004, Pline.ColorIndex);
+            Lcad.PropPutInt(hPlinegon, Lcad.EPropID.LCPROP_ENT_COLOR, Pline.ColorIndex);
             // A lightweight polyline has one elevation for all vertices, so the same value is
             // written on each vertex and on the polyline itself.
             Lcad.PropPutFloat(hPlinegon, 5051, Pline.Elevation);
-            Lcad.PropPutStr(hPlinegon, 5020, Pline.Layer);
+            Lcad.PropPutStr(hPlinegon, Lcad.EPropID.LCPROP_ENT_LAYER, Pline.Layer);
         }
 
         void ExportPolyline3d(IntPtr hBlock, Polyline3d Pline, Transaction acTrans)
@@ -241,13 +241,13 @@ namespace RC_Converter
                 IntPtr hPlineVertex = Lcad.PlineAddVer(hPlinegon, IntPtr.Zero,
                     _Vertex3d.Position.X, _Vertex3d.Position.Y);
                 // Tacka 3D
-                Lcad.PropPutFloat(hPlineVertex, 10003, _Vertex3d.Position.Z);
+                Lcad.PropPutFloat(hPlineVertex, Lcad.EPropID.LC3IDPROP_VRTX_Z, _Vertex3d.Position.Z);
             }
             // PlineEnd closes vertex input; colour and layer are set only after the geometry is
             // complete.
             Lcad.PlineEnd(hPlinegon);
-            Lcad.PropPutInt(hPlinegon, 5004, Pline.ColorIndex);
-            Lcad.PropPutStr(hPlinegon, 5020, Pline.Layer);
+            Lcad.PropPutInt(hPlinegon, Lcad.EPropID.LCPROP_ENT_COLOR, Pline.ColorIndex);
+            Lcad.PropPutStr(hPlinegon, Lcad.EPropID.LCPROP_ENT_LAYER, Pline.Layer);
         }
 
         void ExportCircle(IntPtr hBlock, Circle Krug)
@@ -256,9 +256,9 @@ namespace RC_Converter
             IntPtr hCircle = Lcad.BlockAddCircle(hBlock,
                 Krug.Center.X, Krug.Center.Y, Krug.Radius, false);
             // Tacka 3D
-            Lcad.PropPutFloat(hCircle, 5051, Krug.Center.Z);
-            Lcad.PropPutInt(hCircle, 5004, Krug.ColorIndex);
-            Lcad.PropPutStr(hCircle, 5020, Krug.Layer);
+            Lcad.PropPutFloat(hCircle, Lcad.EPropID.LC3IDPROP_CIRCLE_Z, Krug.Center.Z);
+            Lcad.PropPutInt(hCircle, Lcad.EPropID.LCPROP_ENT_COLOR, Krug.ColorIndex);
+            Lcad.PropPutStr(hCircle, Lcad.EPropID.LCPROP_ENT_LAYER, Krug.Layer);
         }
 
         /// <summary>
@@ -272,9 +272,9 @@ namespace RC_Converter
             IntPtr hArc = Lcad.BlockAddArc(hBlock,
                 Luk.Center.X, Luk.Center.Y, Luk.Radius,
                 Luk.StartAngle, Luk.TotalAngle);
-            Lcad.PropPutFloat(hArc, 5051, Luk.Center.Z);
-            Lcad.PropPutInt(hArc, 5004, Luk.ColorIndex);
-            Lcad.PropPutStr(hArc, 5020, Luk.Layer);
+            Lcad.PropPutFloat(hArc, Lcad.EPropID.LC3IDPROP_ARC_Z, Luk.Center.Z);
+            Lcad.PropPutInt(hArc, Lcad.EPropID.LCPROP_ENT_COLOR, Luk.ColorIndex);
+            Lcad.PropPutStr(hArc, Lcad.EPropID.LCPROP_ENT_LAYER, Luk.Layer);
         }
 
         void ExportMText(IntPtr hBlock, MText Tekst)
@@ -293,8 +293,8 @@ namespace RC_Converter
                 Tekst.TextHeight, 1.0);
 
             Lcad.PropPutFloat(hMText, 5051, Tekst.Location.Z);
-            Lcad.PropPutInt(hMText, 5004, Tekst.ColorIndex);
-            Lcad.PropPutStr(hMText, 5020, Tekst.Layer);
+            Lcad.PropPutInt(hMText, Lcad.EPropID.LCPROP_ENT_COLOR, Tekst.ColorIndex);
+            Lcad.PropPutStr(hMText, Lcad.EPropID.LCPROP_ENT_LAYER, Tekst.Layer);
         }
 
         /// <summary>
@@ -308,52 +308,52 @@ namespace RC_Converter
             {
                 case AttachmentPoint.TopLeft:
                     {
-                        return 6;
+                        return Lcad.EAlignMask.TA_LEFTTOP;
                     }
                 case AttachmentPoint.TopCenter:
                     {
 
-                        return 7;
+                        return Lcad.EAlignMask.TA_CENTERTOP;
                     }
                 case AttachmentPoint.TopRight:
                     {
-                        return 8;
+                        return Lcad.EAlignMask.TA_RIGHTTOP;
                     }
                 case AttachmentPoint.MiddleLeft:
                     {
-                        return 3;
+                        return Lcad.EAlignMask.TA_LEFTHALF;
                     }
                 case AttachmentPoint.MiddleCenter:
                     {
-                        return 4;
+                        return Lcad.EAlignMask.TA_CENTERHALF;
                     }
                 case AttachmentPoint.MiddleRight:
                     {
-                        return 5;
+                        return Lcad.EAlignMask.TA_RIGHTHALF;
                     }
                 case AttachmentPoint.BottomLeft:
                     {
-                        return 0;
+                        return Lcad.EAlignMask.TA_LEFTBOTTOM;
                     }
                 case AttachmentPoint.BottomCenter:
                     {
-                        return 1;
+                        return Lcad.EAlignMask.TA_CENTERBOTTOM;
                     }
                 case AttachmentPoint.BottomRight:
                     {
-                        return 2;
+                        return Lcad.EAlignMask.TA_RIGHTBOTTOM;
                     }
                 case AttachmentPoint.MiddleMid:
                     {
-                        return 11;
+                        return Lcad.EAlignMask.TA_LEFTBASE;
                     }
                 case AttachmentPoint.MiddleFit:
                     {
-                        return 12;
+                        return Lcad.EAlignMask.TA_CENTERBASE;
                     }
                 default:
                     {
-                        return 0;
+                        return Lcad.EAlignMask.TA_LEFTBOTTOM;
                     }
             }
 
@@ -373,16 +373,16 @@ namespace RC_Converter
             IntPtr hFace = Lcad.BlockAddFace(hBlock,0,Ver1.X,Ver1.Y,Ver1.Z,
                 Ver2.X, Ver2.Y, Ver2.Z, Ver3.X, Ver3.Y, Ver3.Z);
 
-            Lcad.PropPutInt(hFace, 5004, face.ColorIndex);
-            Lcad.PropPutStr(hFace, 5020, face.Layer);
+            Lcad.PropPutInt(hFace, Lcad.EPropID.LCPROP_ENT_COLOR, face.ColorIndex);
+            Lcad.PropPutStr(hFace, Lcad.EPropID.LCPROP_ENT_LAYER, face.Layer);
 
             // A triangular face repeats its third corner as the fourth.
             if (!Ver4.IsEqualTo(Ver3))
             {
                 hFace = Lcad.BlockAddFace(hBlock, 0, Ver1.X, Ver1.Y, Ver1.Z,
                     Ver3.X, Ver3.Y, Ver3.Z, Ver4.X, Ver4.Y, Ver4.Z);
-                Lcad.PropPutInt(hFace, 5004, face.ColorIndex);
-                Lcad.PropPutStr(hFace, 5020, face.Layer);
+                Lcad.PropPutInt(hFace, Lcad.EPropID.LCPROP_ENT_COLOR, face.ColorIndex);
+                Lcad.PropPutStr(hFace, Lcad.EPropID.LCPROP_ENT_LAYER, face.Layer);
             }
         }
 

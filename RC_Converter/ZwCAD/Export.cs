@@ -260,38 +260,38 @@ namespace RC_Converter
             switch (AttachmentPoint)
             {
                 case AttachmentPoint.TopLeft:
-                    return 6;
+                    return Lcad.EAlignMask.TA_LEFTTOP;
 
                 case AttachmentPoint.TopCenter:
-                    return 7;
+                    return Lcad.EAlignMask.TA_CENTERTOP;
 
                 case AttachmentPoint.TopRight:
-                    return 8;
+                    return Lcad.EAlignMask.TA_RIGHTTOP;
 
                 case AttachmentPoint.MiddleLeft:
-                    return 3;
+                    return Lcad.EAlignMask.TA_LEFTHALF;
 
                 case AttachmentPoint.MiddleCenter:
-                    return 4;
+                    return Lcad.EAlignMask.TA_CENTERHALF;
 
                 case AttachmentPoint.MiddleRight:
-                    return 5;
+                    return Lcad.EAlignMask.TA_RIGHTHALF;
 
                 case AttachmentPoint.BottomLeft:
-                    return 0;
+                    return Lcad.EAlignMask.TA_LEFTBOTTOM;
 
                 case AttachmentPoint.BottomCenter:
-                    return 1;
+                    return Lcad.EAlignMask.TA_CENTERBOTTOM;
 
                 case AttachmentPoint.BottomRight:
-                    return 2;
+                    return Lcad.EAlignMask.TA_RIGHTBOTTOM;
 
                 case AttachmentPoint.MiddleMid:
-                    return 11;
+                    return Lcad.EAlignMask.TA_LEFTBASE;
                 case AttachmentPoint.MiddleFit:
-                    return 12;
+                    return Lcad.EAlignMask.TA_CENTERBASE;
                 default:
-                    return 0;
+                    return Lcad.EAlignMask.TA_LEFTBOTTOM;
 
 
             }

@@ -61,7 +61,7 @@ namespace RC_Converter
                 // them by name.
                 this.ImportLayers(hDrw);
 
-                IntPtr hBlk = Lcad.PropGetHandle(hDrw, 3151);
+                IntPtr hBlk = Lcad.PropGetHandle(hDrw, Lcad.EPropID.LC3IDPROP_PRJ_ACT);
                 int NUM_ENT = Lcad.PropGetInt(hBlk, 4821);
 
                 Document acDoc = Application.DocumentManager.MdiActiveDocument;
@@ -78,18 +78,18 @@ namespace RC_Converter
                     {
                         // The type code selects the importer. Codes without a branch are skipped without
                         // any message.
-                        int type = Lcad.PropGetInt(hEnt, 5030);
+                        int type = Lcad.PropGetInt(hEnt, Lcad.EPropID.LCPROP_ENT_OID);
                         try
                         {
-                            if (type == 110) this.ImportText(acCurDb, acBlkTblRec, acTrans, hEnt);
-                            else if (type == 107) this.ImportPoint(acCurDb, acBlkTblRec, acTrans, hEnt);
-                            else if (type == 101) this.ImportLine(acCurDb, acBlkTblRec, acTrans, hEnt);
-                            else if (type == 102)  this.ImportPline(acCurDb, acBlkTblRec, acTrans, hEnt);
-                            else if (type == 103)  this.ImportCircle(acCurDb, acBlkTblRec, acTrans, hEnt);
-                            else if (type == 104) this.ImportArc(acCurDb, acBlkTblRec, acTrans, hEnt);
-                            else if (type == 118) this.ImportRectangle(acCurDb, acBlkTblRec, acTrans, hEnt);
-                            else if (type == 141) this.ImportRplan(acCurDb, acBlkTblRec, acTrans, hEnt);
-                            else if (type == 126) this.ImportFace(acCurDb, acBlkTblRec, acTrans, hEnt);
+                            if (type == Lcad.EObjectID.LCOBJ_TEXT) this.ImportText(acCurDb, acBlkTblRec, acTrans, hEnt);
+                            else if (type == Lcad.EObjectID.LCOBJ_POINT) this.ImportPoint(acCurDb, acBlkTblRec, acTrans, hEnt);
+                            else if (type == Lcad.EObjectID.LCOBJ_LINE) this.ImportLine(acCurDb, acBlkTblRec, acTrans, hEnt);
+                            else if (type == Lcad.EObjectID.LCOBJ_POLYLINE)  this.ImportPline(acCurDb, acBlkTblRec, acTrans, hEnt);
+                            else if (type == Lcad.EObjectID.LCOBJ_CIRCLE)  this.ImportCircle(acCurDb, acBlkTblRec, acTrans, hEnt);
+                            else if (type == Lcad.EObjectID.LCOBJ_ARC) this.ImportArc(acCurDb, acBlkTblRec, acTrans, hEnt);
+                            else if (type == Lcad.EObjectID.LCOBJ_RECTANGLE) this.ImportRectangle(acCurDb, acBlkTblRec, acTrans, hEnt);
+                            else if (type == Lcad.EObjectID.LCOBJ_RPLAN) this.ImportRplan(acCurDb, acBlkTblRec, acTrans, hEnt);
+                            else if (type == Lcad.EObjectID.LCOBJ_FACE) this.ImportFace(acCurDb, acBlkTblRec, acTrans, hEnt);
                         }
                         catch { }
                         hEnt = Lcad.BlockGetNextEnt(hBlk, hEnt);
@@ -129,11 +129,11 @@ namespace RC_Converter
                 // Otvaranje tabele slojeva za čitanje
                 LayerTable acLyrTbl;
                 acLyrTbl = acTrans.GetObject(acCurDb.LayerTableId, OpenMode.ForRead) as LayerTable;
-                IntPtr hLay = Lcad.DrwGetFirstObject(hDrw, 1);
+                IntPtr hLay = Lcad.DrwGetFirstObject(hDrw, Lcad.EDrawingObjectType.LCDRWOT_LAYER);
                 while (hLay != IntPtr.Zero)
                 {
-                    string Name = Lcad.PropGetStr(hLay, 4002);
-                    int Color = Lcad.PropGetInt(hLay, 4102);
+                    string Name = Lcad.PropGetStr(hLay, Lcad.EPropID.LCPROP_LAY_NAME);
+                    int Color = Lcad.PropGetInt(hLay, Lcad.EPropID.LCPROP_LAY_COLOR);
 
                     // The name check makes duplicate names add nothing, so running the import
                     // twice creates no new layers.
@@ -163,15 +163,15 @@ namespace RC_Converter
         /// </summary>
         private void ImportText(Database acCurDb, BlockTableRecord acBlkTblRec, Transaction acTrans, IntPtr hEnt)
         {
-            string Text = Lcad.PropGetStr(hEnt, 5402);
-            double TextSize = Lcad.PropGetFloat(hEnt, 5406);
-            double Xins = Lcad.PropGetFloat(hEnt, 5407);
-            double Yins = Lcad.PropGetFloat(hEnt, 5408);
-            int color = Lcad.PropGetInt(hEnt, 5004);
+            string Text = Lcad.PropGetStr(hEnt, Lcad.EPropID.LC3IDPROP_TXT_TEXT);
+            double TextSize = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_TXT_HEIGHT);
+            double Xins = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_TXT_X);
+            double Yins = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_TXT_Y);
+            int color = Lcad.PropGetInt(hEnt, Lcad.EPropID.LCPROP_ENT_COLOR);
 
-            int alignment = Lcad.PropGetInt(hEnt, 5405);
-            double Rotation = Lcad.PropGetFloat(hEnt, 5413);
-            string LayName = Lcad.PropGetStr(hEnt, 5020);
+            int alignment = Lcad.PropGetInt(hEnt, Lcad.EPropID.LC3IDPROP_TXT_ALIGN);
+            double Rotation = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_TXT_ANGLE0);
+            string LayName = Lcad.PropGetStr(hEnt, Lcad.EPropID.LCPROP_ENT_LAYER);
 
             using (MText acText = new MText())
             {
@@ -201,33 +201,33 @@ namespace RC_Converter
         {
             switch (Alignement)
             {
-                case 6: return AttachmentPoint.TopLeft;
-                case 7: return AttachmentPoint.TopCenter;
-                case 8: return AttachmentPoint.TopRight;
-                case 3: return AttachmentPoint.MiddleLeft;
-                case 4: return AttachmentPoint.MiddleCenter;
-                case 5: return AttachmentPoint.MiddleRight;
-                case 0: return AttachmentPoint.BottomLeft;
-                case 1: return AttachmentPoint.BottomCenter;
-                case 2: return AttachmentPoint.BottomRight;
+                case Lcad.EAlignMask.TA_LEFTTOP: return AttachmentPoint.TopLeft;
+                case Lcad.EAlignMask.TA_CENTERTOP: return AttachmentPoint.TopCenter;
+                case Lcad.EAlignMask.TA_RIGHTTOP: return AttachmentPoint.TopRight;
+                case Lcad.EAlignMask.TA_LEFTHALF: return AttachmentPoint.MiddleLeft;
+                case Lcad.EAlignMask.TA_CENTERHALF: return AttachmentPoint.MiddleCenter;
+                case Lcad.EAlignMask.TA_RIGHTHALF: return AttachmentPoint.MiddleRight;
+                case Lcad.EAlignMask.TA_LEFTBOTTOM: return AttachmentPoint.BottomLeft;
+                case Lcad.EAlignMask.TA_CENTERBOTTOM: return AttachmentPoint.BottomCenter;
+                case Lcad.EAlignMask.TA_RIGHTBOTTOM: return AttachmentPoint.BottomRight;
                 // MText takes only the nine points above, so the baseline codes 11 (left) and 12
                 // (centre) map to the bottom ones.
-                case 11: return AttachmentPoint.BottomLeft;
-                case 12: return AttachmentPoint.BottomCenter;
+                case Lcad.EAlignMask.TA_LEFTBASE: return AttachmentPoint.BottomLeft;
+                case Lcad.EAlignMask.TA_CENTERBASE: return AttachmentPoint.BottomCenter;
                 default: return AttachmentPoint.MiddleCenter;
             }
         }
 
         private void ImportPoint(Database acCurDb, BlockTableRecord acBlkTblRec, Transaction acTrans, IntPtr hEnt)
         {
-            double x = Lcad.PropGetFloat(hEnt, 5102);
-            double y = Lcad.PropGetFloat(hEnt, 5103);
+            double x = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_PNT_X);
+            double y = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_PNT_Y);
             // Z comes from the shared elevation property, not from a point-specific one.
-            double zval = Lcad.PropGetFloat(hEnt, 5051);
+            double zval = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_PNT_Z);
             using (DBPoint acPoint = new DBPoint(new Point3d(x, y, zval)))
             {
-                acPoint.ColorIndex = Lcad.PropGetInt(hEnt, 5004);
-                acPoint.Layer = Lcad.PropGetStr(hEnt, 5020);
+                acPoint.ColorIndex = Lcad.PropGetInt(hEnt, Lcad.EPropID.LCPROP_ENT_COLOR);
+                acPoint.Layer = Lcad.PropGetStr(hEnt, Lcad.EPropID.LCPROP_ENT_LAYER);
                 acBlkTblRec.AppendEntity(acPoint);
                 acTrans.AddNewlyCreatedDBObject(acPoint, true);
             }
@@ -235,17 +235,17 @@ namespace RC_Converter
 
         private void ImportLine(Database acCurDb, BlockTableRecord acBlkTblRec, Transaction acTrans, IntPtr hEnt)
         {
-            double xs = Lcad.PropGetFloat(hEnt, 5131);
-            double ys = Lcad.PropGetFloat(hEnt, 5132);
-            double zs = Lcad.PropGetFloat(hEnt, 5133);
-            double xe = Lcad.PropGetFloat(hEnt, 5134);
-            double ye = Lcad.PropGetFloat(hEnt, 5135);
-            double ze = Lcad.PropGetFloat(hEnt, 5136);
+            double xs = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_LINE_X1);
+            double ys = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_LINE_Y1);
+            double zs = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_LINE_Z1);
+            double xe = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_LINE_X2);
+            double ye = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_LINE_Y2);
+            double ze = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_LINE_Z2);
 
             using (Line acLine = new Line(new Point3d(xs, ys, zs), new Point3d(xe, ye, ze)))
             {
-                acLine.ColorIndex = Lcad.PropGetInt(hEnt, 5004);
-                acLine.Layer = Lcad.PropGetStr(hEnt, 5020);
+                acLine.ColorIndex = Lcad.PropGetInt(hEnt, Lcad.EPropID.LCPROP_ENT_COLOR);
+                acLine.Layer = Lcad.PropGetStr(hEnt, Lcad.EPropID.LCPROP_ENT_LAYER);
                 acBlkTblRec.AppendEntity(acLine);
                 acTrans.AddNewlyCreatedDBObject(acLine, true);
             }
@@ -271,8 +271,8 @@ namespace RC_Converter
                 acTrans.AddNewlyCreatedDBObject(polylineVertex3d, true);
             }
 
-            polyline3d.ColorIndex = Lcad.PropGetInt(hEnt, 5004);
-            polyline3d.Layer = Lcad.PropGetStr(hEnt, 5020);
+            polyline3d.ColorIndex = Lcad.PropGetInt(hEnt, Lcad.EPropID.LCPROP_ENT_COLOR);
+            polyline3d.Layer = Lcad.PropGetStr(hEnt, Lcad.EPropID.LCPROP_ENT_LAYER);
         }
 
         /// <summary>
@@ -285,9 +285,9 @@ namespace RC_Converter
             IntPtr hVer = Lcad.PlineGetFirstVer(hEnt);
             while (hVer != IntPtr.Zero)
             {
-                double xa = Lcad.PropGetFloat(hVer, 10001);
-                double ya = Lcad.PropGetFloat(hVer, 10002);
-                double za = Lcad.PropGetFloat(hVer, 10003);
+                double xa = Lcad.PropGetFloat(hVer, Lcad.EPropID.LC3IDPROP_VRTX_X);
+                double ya = Lcad.PropGetFloat(hVer, Lcad.EPropID.LC3IDPROP_VRTX_Y);
+                double za = Lcad.PropGetFloat(hVer, Lcad.EPropID.LC3IDPROP_VRTX_Z);
                 collection.Add(new Point3d(xa, ya, za));
                 hVer = Lcad.PlineGetNextVer(hEnt, hVer);
             }
@@ -296,16 +296,16 @@ namespace RC_Converter
 
         private void ImportCircle(Database acCurDb, BlockTableRecord acBlkTblRec, Transaction acTrans, IntPtr hEnt)
         {
-            double xc = Lcad.PropGetFloat(hEnt, 5201);
-            double yc = Lcad.PropGetFloat(hEnt, 5202);
-            double zval = Lcad.PropGetFloat(hEnt, 5051);
-            double R = Lcad.PropGetFloat(hEnt, 5204);
+            double xc = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_CIRCLE_X);
+            double yc = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_CIRCLE_Y);
+            double zval = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_CIRCLE_Z);
+            double R = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_CIRCLE_RADIUS);
 
             // The circle normal is always +Z, so the circle lies flat at the shared elevation.
             using (Circle acCirc = new Circle(new Point3d(xc, yc, zval), Vector3d.ZAxis, R))
             {
-                acCirc.ColorIndex = Lcad.PropGetInt(hEnt, 5004);
-                acCirc.Layer = Lcad.PropGetStr(hEnt, 5020);
+                acCirc.ColorIndex = Lcad.PropGetInt(hEnt, Lcad.EPropID.LCPROP_ENT_COLOR);
+                acCirc.Layer = Lcad.PropGetStr(hEnt, Lcad.EPropID.LCPROP_ENT_LAYER);
                 acBlkTblRec.AppendEntity(acCirc);
                 acTrans.AddNewlyCreatedDBObject(acCirc, true);
             }
@@ -313,18 +313,18 @@ namespace RC_Converter
 
         private void ImportArc(Database acCurDb, BlockTableRecord acBlkTblRec, Transaction acTrans, IntPtr hEnt)
         {
-            double xc = Lcad.PropGetFloat(hEnt, 5231);
-            double yc = Lcad.PropGetFloat(hEnt, 5232);
-            double zval = Lcad.PropGetFloat(hEnt, 5051);
-            double start = Lcad.PropGetFloat(hEnt, 5235);
+            double xc = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_ARC_X);
+            double yc = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_ARC_Y);
+            double zval = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_ARC_Z);
+            double start = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_ARC_STARTANGLE);
             double end = Lcad.PropGetFloat(hEnt, 5237);
-            double R = Lcad.PropGetFloat(hEnt, 5234);
+            double R = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_ARC_RADIUS);
 
             // Start and end angles go straight to Arc, so they must be radians, counter-clockwise.
             using (Arc acArc = new Arc(new Point3d(xc, yc, zval), R, start, end))
             {
-                acArc.ColorIndex = Lcad.PropGetInt(hEnt, 5004);
-                acArc.Layer = Lcad.PropGetStr(hEnt, 5020);
+                acArc.ColorIndex = Lcad.PropGetInt(hEnt, Lcad.EPropID.LCPROP_ENT_COLOR);
+                acArc.Layer = Lcad.PropGetStr(hEnt, Lcad.EPropID.LCPROP_ENT_LAYER);
                 acBlkTblRec.AppendEntity(acArc);
                 acTrans.AddNewlyCreatedDBObject(acArc, true);
             }
@@ -336,10 +336,10 @@ namespace RC_Converter
         /// </summary>
         private void ImportRectangle(Database acCurDb, BlockTableRecord acBlkTblRec, Transaction acTrans, IntPtr hEnt)
         {
-            double Xc = Lcad.PropGetFloat(hEnt, 5371);
-            double Yc = Lcad.PropGetFloat(hEnt, 5372);
-            double a = Lcad.PropGetFloat(hEnt, 5374);
-            double b = Lcad.PropGetFloat(hEnt, 5375);
+            double Xc = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_REC_X);
+            double Yc = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_REC_Y);
+            double a = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_REC_WIDTH);
+            double b = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_REC_HEIGHT);
             using (Polyline acPline = new Polyline())
             {
                 // Every vertex is inserted at index 0, so the stored order is the reverse of the
@@ -349,8 +349,8 @@ namespace RC_Converter
                 acPline.AddVertexAt(0, new Point2d(Xc + a / 2, Yc + b / 2), 0, 0, 0);
                 acPline.AddVertexAt(0, new Point2d(Xc - a / 2, Yc + b / 2), 0, 0, 0);
                 acPline.AddVertexAt(0, new Point2d(Xc - a / 2, Yc - b / 2), 0, 0, 0);
-                acPline.ColorIndex = Lcad.PropGetInt(hEnt, 5004);
-                acPline.Layer = Lcad.PropGetStr(hEnt, 5020);
+                acPline.ColorIndex = Lcad.PropGetInt(hEnt, Lcad.EPropID.LCPROP_ENT_COLOR);
+                acPline.Layer = Lcad.PropGetStr(hEnt, Lcad.EPropID.LCPROP_ENT_LAYER);
                 acBlkTblRec.AppendEntity(acPline);
                 acTrans.AddNewlyCreatedDBObject(acPline, true);
             }
@@ -368,8 +368,8 @@ namespace RC_Converter
                 foreach (Point2D P in Lista)
                     acPline.AddVertexAt(0, new Point2d(P.x, P.y), 0, 0, 0);
 
-                acPline.ColorIndex = Lcad.PropGetInt(hEnt, 5004);
-                acPline.Layer = Lcad.PropGetStr(hEnt, 5020);
+                acPline.ColorIndex = Lcad.PropGetInt(hEnt, Lcad.EPropID.LCPROP_ENT_COLOR);
+                acPline.Layer = Lcad.PropGetStr(hEnt, Lcad.EPropID.LCPROP_ENT_LAYER);
                 acBlkTblRec.AppendEntity(acPline);
                 acTrans.AddNewlyCreatedDBObject(acPline, true);
             }
@@ -377,22 +377,22 @@ namespace RC_Converter
 
         private void ImportFace(Database acCurDb, BlockTableRecord acBlkTblRec, Transaction acTrans, IntPtr hEnt)
         {
-            double V1_X = Lcad.PropGetFloat(hEnt, 6281);
-            double V1_Y = Lcad.PropGetFloat(hEnt, 6282);
-            double V1_Z = Lcad.PropGetFloat(hEnt, 6283);
+            double V1_X = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_FACE_X1);
+            double V1_Y = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_FACE_Y1);
+            double V1_Z = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_FACE_Z1);
 
-            double V2_X = Lcad.PropGetFloat(hEnt, 6284);
-            double V2_Y = Lcad.PropGetFloat(hEnt, 6285);
-            double V2_Z = Lcad.PropGetFloat(hEnt, 6286);
+            double V2_X = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_FACE_X2);
+            double V2_Y = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_FACE_Y2);
+            double V2_Z = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_FACE_Z2);
 
-            double V3_X = Lcad.PropGetFloat(hEnt, 6287);
-            double V3_Y = Lcad.PropGetFloat(hEnt, 6288);
-            double V3_Z = Lcad.PropGetFloat(hEnt, 6289);
+            double V3_X = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_FACE_X3);
+            double V3_Y = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_FACE_Y3);
+            double V3_Z = Lcad.PropGetFloat(hEnt, Lcad.EPropID.LC3IDPROP_FACE_Z3);
 
             using (Face acFace = new Face(new Point3d(V1_X, V1_Y, V1_Z), new Point3d(V2_X, V2_Y, V2_Z), new Point3d(V3_X, V3_Y, V3_Z), true, true, true, true))
             {
-                acFace.ColorIndex = Lcad.PropGetInt(hEnt, 5004);
-                acFace.Layer = Lcad.PropGetStr(hEnt, 5020);
+                acFace.ColorIndex = Lcad.PropGetInt(hEnt, Lcad.EPropID.LCPROP_ENT_COLOR);
+                acFace.Layer = Lcad.PropGetStr(hEnt, Lcad.EPropID.LCPROP_ENT_LAYER);
                 acBlkTblRec.AppendEntity(acFace);
                 acTrans.AddNewlyCreatedDBObject(acFace, true);
             }

@@ -20,16 +20,16 @@ namespace RC_Converter
                 List<Point2D> Lista = new List<Point2D>();
                 Lista.Add(new Point2D(xout, yout));
                 // stvarna obrada
-                int NUM_VER = Lcad.PropGetInt(hRoad, 6311);
+                int NUM_VER = Lcad.PropGetInt(hRoad, Lcad.EPropID.LC3IDPROP_PL_NPOINTS);
                 {
                     // The first and last vertices are skipped because the start and end points
-                    // come from stations 0 and 6301.
+                    // come from station 0 and the road length.
                     for (int i = 1; i < NUM_VER - 1; i++)
                     {
                         IntPtr hVert = Lcad.RPlanGetVer(hRoad, i);
-                        double Radc = Lcad.PropGetFloat(hVert, 10045);
-                        double PR = Lcad.PropGetFloat(hVert, 10054);
-                        double DIP = Lcad.PropGetFloat(hVert, 10059);
+                        double Radc = Lcad.PropGetFloat(hVert, Lcad.EPropID.LC3IDPROP_RPV_ARC);
+                        double PR = Lcad.PropGetFloat(hVert, Lcad.EPropID.LC3IDPROP_RPV_LENGTH);
+                        double DIP = Lcad.PropGetFloat(hVert, Lcad.EPropID.LC3IDPROP_RPV_DIST1);
 
                         // A vertex with a positive radius is expanded into its tangent points plus
                         // n-1 interior points. Any other vertex contributes only its own
@@ -37,25 +37,25 @@ namespace RC_Converter
                         if (Radc > 0)
                         {
                             // tačka pre kurve
-                            double D1 = Lcad.PropGetFloat(hVert, 10059);
+                            double D1 = Lcad.PropGetFloat(hVert, Lcad.EPropID.LC3IDPROP_RPV_DIST1);
                             Lcad.RPlanGetPoint(hRoad, D1, out xout, out yout, out zout, out kout);
                             Lista.Add(new Point2D(xout, yout));
                             // crtanje kružnog luka
                             Interpolate(Lista, hRoad, DIP, PR, n);
                             // tačka posle kurve
-                            double D2 = Lcad.PropGetFloat(hVert, 10060);
+                            double D2 = Lcad.PropGetFloat(hVert, Lcad.EPropID.LC3IDPROP_RPV_DIST2);
                             Lcad.RPlanGetPoint(hRoad, D2, out xout, out yout, out zout, out kout);
                             Lista.Add(new Point2D(xout, yout));
                         }
                         else
                         {
-                            xout = Lcad.PropGetFloat(hVert, 10041);
-                            yout = Lcad.PropGetFloat(hVert, 10042);
+                            xout = Lcad.PropGetFloat(hVert, Lcad.EPropID.LC3IDPROP_RPV_POINT_X);
+                            yout = Lcad.PropGetFloat(hVert, Lcad.EPropID.LC3IDPROP_RPV_POINT_Y);
                             Lista.Add(new Point2D(xout, yout));
                         }
                     }
                     // poslednja obrada poslednje tačke
-                    double END_OFFSET = Lcad.PropGetFloat(hRoad, 6301);
+                    double END_OFFSET = Lcad.PropGetFloat(hRoad, Lcad.EPropID.LC3IDPROP_PL_LENGTH);
                     Lcad.RPlanGetPoint(hRoad, END_OFFSET, out xout, out yout, out zout, out kout);
                     Lista.Add(new Point2D(xout, yout));
                 }
