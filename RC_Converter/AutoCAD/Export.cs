@@ -30,8 +30,7 @@ namespace RC_Converter
                 );
             // Cancelling the dialog ends the command before any selection or LiteCAD
             // initialisation happens.
-            var result = dlg.ShowDialog();
-            if (result != System.Windows.Forms.DialogResult.OK) return;
+            if (dlg.ShowDialog() != System.Windows.Forms.DialogResult.OK) return;
             #endregion
 
             // Pokretanje metode

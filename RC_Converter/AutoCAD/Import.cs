@@ -24,12 +24,12 @@ namespace RC_Converter
         /// </summary>
         public void Run()
         {
-            string Desktop = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            string mydocs = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             // Publishes the Documents path as MYDOCUMENTS for this process, so later code can
             // resolve that variable.
-            Environment.SetEnvironmentVariable("MYDOCUMENTS", Desktop);
+            Environment.SetEnvironmentVariable("MYDOCUMENTS", mydocs);
 
-            OpenFileDialog FileDialog = new OpenFileDialog("Odaberite datoteku za uvoz", Desktop, @"lcd; lcd; *", "Uvoz projekta", OpenFileDialog.OpenFileDialogFlags.DefaultIsFolder);
+            OpenFileDialog FileDialog = new OpenFileDialog("Odaberite datoteku za uvoz", mydocs, @"lcd; lcd; *", "Uvoz projekta", OpenFileDialog.OpenFileDialogFlags.DefaultIsFolder);
             if (FileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 LoadDrawing(FileDialog.Filename);

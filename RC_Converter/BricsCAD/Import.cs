@@ -55,7 +55,7 @@ namespace RC_Converter
                 IntPtr hRpd = Lcad.PropGetHandle(hDrw, Lcad.LCP_DRW_RPD);
                 Lcad.PropGetInt(hRpd, Lcad.LCP_RPD_ORIENTATION);
 
-                Database acCurDb = Bricscad.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database; ;
+                Database acCurDb = Bricscad.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
                 // The transaction is disposed, and the native drawing deleted, on every way out.
                 using (var acTrans = acCurDb.TransactionManager.StartTransaction())
                 {
@@ -119,7 +119,7 @@ namespace RC_Converter
         /// </summary>
         private void ImportLayers(IntPtr hDrw)
         {
-            Database acCurDb = Bricscad.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database; ;
+            Database acCurDb = Bricscad.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction acTrans = acCurDb.TransactionManager.StartTransaction())
             {
                 var acLyrTbl = acTrans.GetObject(acCurDb.LayerTableId, OpenMode.ForRead) as LayerTable;
@@ -333,7 +333,7 @@ namespace RC_Converter
             // units the native file returns.
             using (Arc acArc = new Arc(new Point3d(X, Y, Z), R, StartAngle, EndAngle))
             {
-                acArc.ColorIndex = Lcad.PropGetInt(hEnt, Lcad.LCP_OBJ_COLOR); ;
+                acArc.ColorIndex = Lcad.PropGetInt(hEnt, Lcad.LCP_OBJ_COLOR);
                
                 acArc.Layer = Lcad.PropGetStr(hEnt, Lcad.LCP_OBJ_LAYER);
 

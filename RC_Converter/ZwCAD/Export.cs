@@ -26,11 +26,11 @@ namespace RC_Converter
         {
             // The documents folder is used both as the dialog's starting folder and as the value
             // of MYDOCUMENTS for this process.
-            string d = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            Environment.SetEnvironmentVariable("MYDOCUMENTS", d);
+            string mydocs = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            Environment.SetEnvironmentVariable("MYDOCUMENTS", mydocs);
 
             ZwSoft.ZwCAD.Windows.SaveFileDialog fd = new ZwSoft.ZwCAD.Windows.SaveFileDialog(
-                "Odaberite fajl koji snimate", d, "lcd; lcd; *", "Izvoz projekta",
+                "Odaberite fajl koji snimate", mydocs, "lcd; lcd; *", "Izvoz projekta",
                 ZwSoft.ZwCAD.Windows.SaveFileDialog.SaveFileDialogFlags.DefaultIsFolder);
 
             if (fd.ShowDialog() == Legacy.DialogResult.OK)
@@ -76,7 +76,7 @@ namespace RC_Converter
                         // is exported once for each match. Types with no check here are skipped.
                         foreach (SelectedObject item in acSSet)
                         {
-                            if ((item!= null))
+                            if (item != null)
                             {
 
                                 DBPoint point = acTrans.GetObject(item.ObjectId, OpenMode.ForRead) as DBPoint;
@@ -91,7 +91,7 @@ namespace RC_Converter
                                     ExportPolyline2d(hBlock1, polyline);
                                 }
 
-                                Polyline3d pline3d = acTrans.GetObject((item.ObjectId), OpenMode.ForRead) as Polyline3d;
+                                Polyline3d pline3d = acTrans.GetObject(item.ObjectId, OpenMode.ForRead) as Polyline3d;
                                 if (pline3d != null)
                                 {
                                     ExportPolyline3d(hBlock1, pline3d, acTrans);

@@ -44,9 +44,7 @@ namespace RC_Converter
         private void LoadDrawing(string FileName)
         {
             IntPtr hDrw = Lcad.CreateDrawing();
-            bool result = Lcad.DrwLoad(hDrw, FileName, IntPtr.Zero);
-
-            if (!result)
+            if (!Lcad.DrwLoad(hDrw, FileName, IntPtr.Zero))
             {
                 MessageBox.Show("Datoteka nije učitana!", "RoadCAD");
                 // The Lcad drawing is freed on the failed-load path as well, so no handle is left
@@ -123,8 +121,7 @@ namespace RC_Converter
             Document acDoc = Application.DocumentManager.MdiActiveDocument;
             Database acCurDb = acDoc.Database;
 
-            Transaction acTrans = acCurDb.TransactionManager.StartTransaction();
-            using (acTrans)
+            using (Transaction acTrans = acCurDb.TransactionManager.StartTransaction())
             {
                 // Otvaranje tabele slojeva za čitanje
                 LayerTable acLyrTbl;
