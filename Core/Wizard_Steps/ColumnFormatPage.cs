@@ -22,7 +22,7 @@ namespace Core.Wizard_Steps
 		public System.Windows.Forms.RadioButton rbtn_Char;
 		public System.Windows.Forms.RadioButton rbtn_Tab;
 		public System.Windows.Forms.RadioButton rbtn_Space;
-		public System.Windows.Forms.RadioButton rbtn_Colon;
+		public System.Windows.Forms.RadioButton rbtn_Comma;
 		private System.Windows.Forms.Label label2;
 		public System.Windows.Forms.TextBox txt_Comment;
 		private System.Windows.Forms.Label label1;
@@ -33,7 +33,7 @@ namespace Core.Wizard_Steps
 			InitializeComponent();
 
 			// set default options
-			rbtn_Colon.Checked = true;
+			rbtn_Comma.Checked = true;
 		}
 
 		// set data grid view
@@ -92,14 +92,14 @@ namespace Core.Wizard_Steps
 			// Handlers are detached so that setting the text and radio buttons below does not
 			// reload the file once per change.
 			rbtn_Char.CheckedChanged -= new EventHandler(DelimiterChanged);
-			rbtn_Colon.CheckedChanged -= new EventHandler(DelimiterChanged);
+			rbtn_Comma.CheckedChanged -= new EventHandler(DelimiterChanged);
 			rbtn_Space.CheckedChanged -= new EventHandler(DelimiterChanged);
 			rbtn_Tab.CheckedChanged -= new EventHandler(DelimiterChanged);
 
 
 			txt_Comment.Text = ImportWizardController.Instance().CurrentConfiguration.CommentChar;
 			if (ImportWizardController.Instance().CurrentConfiguration.Delimiter == ',')
-				rbtn_Colon.Checked = true;
+				rbtn_Comma.Checked = true;
 			else if (ImportWizardController.Instance().CurrentConfiguration.Delimiter == ' ')
 				rbtn_Space.Checked = true;
 			else if (ImportWizardController.Instance().CurrentConfiguration.Delimiter == '\t')
@@ -118,7 +118,7 @@ namespace Core.Wizard_Steps
 			// edits reload as usual.
 			txt_Comment.TextChanged += new EventHandler(txt_Comment_TextChanged);
 			rbtn_Char.CheckedChanged += new EventHandler(DelimiterChanged);
-			rbtn_Colon.CheckedChanged += new EventHandler(DelimiterChanged);
+			rbtn_Comma.CheckedChanged += new EventHandler(DelimiterChanged);
 			rbtn_Space.CheckedChanged += new EventHandler(DelimiterChanged);
 			rbtn_Tab.CheckedChanged += new EventHandler(DelimiterChanged);
 
@@ -152,7 +152,7 @@ namespace Core.Wizard_Steps
 			// Fallback value; it stays in use only if no radio button is checked.
 			char selectedDelim = ImportWizardController.Instance().FileEngine.DefaultDelimiter;
 			
-			if (rbtn_Colon.Checked) selectedDelim = ',';
+			if (rbtn_Comma.Checked) selectedDelim = ',';
 			else if (rbtn_Space.Checked) selectedDelim = ' ';
 			else if (rbtn_Tab.Checked) selectedDelim = '\t';
 			else if (rbtn_Char.Checked) // if this is checked don't do the rest of the shit here
@@ -255,7 +255,7 @@ namespace Core.Wizard_Steps
 			this.rbtn_Char = new System.Windows.Forms.RadioButton();
 			this.rbtn_Tab = new System.Windows.Forms.RadioButton();
 			this.rbtn_Space = new System.Windows.Forms.RadioButton();
-			this.rbtn_Colon = new System.Windows.Forms.RadioButton();
+			this.rbtn_Comma = new System.Windows.Forms.RadioButton();
 			this.label2 = new System.Windows.Forms.Label();
 			this.txt_Comment = new System.Windows.Forms.TextBox();
 			this.label1 = new System.Windows.Forms.Label();
@@ -332,7 +332,7 @@ namespace Core.Wizard_Steps
 			this.pnl_RadioButtonsGroup.Controls.Add(this.rbtn_Char);
 			this.pnl_RadioButtonsGroup.Controls.Add(this.rbtn_Tab);
 			this.pnl_RadioButtonsGroup.Controls.Add(this.rbtn_Space);
-			this.pnl_RadioButtonsGroup.Controls.Add(this.rbtn_Colon);
+			this.pnl_RadioButtonsGroup.Controls.Add(this.rbtn_Comma);
 			this.pnl_RadioButtonsGroup.Location = new System.Drawing.Point(421, 19);
 			this.pnl_RadioButtonsGroup.Name = "pnl_RadioButtonsGroup";
 			this.pnl_RadioButtonsGroup.Size = new System.Drawing.Size(93, 94);
@@ -380,18 +380,18 @@ namespace Core.Wizard_Steps
 			this.rbtn_Space.UseVisualStyleBackColor = true;
 			this.rbtn_Space.CheckedChanged += new System.EventHandler(this.DelimiterChanged);
 			// 
-			// rbtn_Colon
+			// rbtn_Comma
 			// 
-			this.rbtn_Colon.AutoSize = true;
-			this.rbtn_Colon.Checked = true;
-			this.rbtn_Colon.Location = new System.Drawing.Point(3, 3);
-			this.rbtn_Colon.Name = "rbtn_Colon";
-			this.rbtn_Colon.Size = new System.Drawing.Size(50, 17);
-			this.rbtn_Colon.TabIndex = 0;
-			this.rbtn_Colon.TabStop = true;
-			this.rbtn_Colon.Text = Properties.SRB_Strings_Resources.zarez;
-			this.rbtn_Colon.UseVisualStyleBackColor = true;
-			this.rbtn_Colon.CheckedChanged += new System.EventHandler(this.DelimiterChanged);
+			this.rbtn_Comma.AutoSize = true;
+			this.rbtn_Comma.Checked = true;
+			this.rbtn_Comma.Location = new System.Drawing.Point(3, 3);
+			this.rbtn_Comma.Name = "rbtn_Comma";
+			this.rbtn_Comma.Size = new System.Drawing.Size(50, 17);
+			this.rbtn_Comma.TabIndex = 0;
+			this.rbtn_Comma.TabStop = true;
+			this.rbtn_Comma.Text = Properties.SRB_Strings_Resources.zarez;
+			this.rbtn_Comma.UseVisualStyleBackColor = true;
+			this.rbtn_Comma.CheckedChanged += new System.EventHandler(this.DelimiterChanged);
 			// 
 			// label2
 			// 

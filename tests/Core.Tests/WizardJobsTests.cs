@@ -94,7 +94,7 @@ public class WizardJobsTests : IDisposable
 		Assert.Equal(3, format.GetDataTable().Rows.Count);
 		format.rbtn_Space.Checked = true;
 		Assert.Equal("T1,", format.GetDataTable().Rows[1][0]);
-		format.rbtn_Colon.Checked = true;
+		format.rbtn_Comma.Checked = true;
 		format.txt_Comment.Text = "#";
 		Assert.Equal(2, format.GetDataTable().Rows.Count);
 		wizard.PerformNext();
