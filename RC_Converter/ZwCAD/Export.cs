@@ -19,8 +19,8 @@ namespace RC_Converter
         private const int idElevation = 5051;
         private const int idLineStartZ = 5133;
         private const int idLineEndZ = 5136;
-        private const int idSegmentZ = 10003;
-        private const int idSegmentBulge = 10021;
+        private const int idVertexZ = 10003;
+        private const int idVertexBulge = 10021;
 
         public void Run()
         {
@@ -191,10 +191,10 @@ namespace RC_Converter
             // the 2D polyline.
             for (int i = 0; i < vertexcount; i++)
             {
-                Point2d segment = Pline.GetPoint2dAt(i);
-                IntPtr _segment = Lcad.PlineAddVer(lwpline, IntPtr.Zero, segment.X, segment.Y);
-                Lcad.PropPutFloat(_segment, idSegmentBulge, Pline.GetBulgeAt(i));
-                Lcad.PropPutFloat(_segment, idSegmentZ, Pline.Elevation);
+                Point2d vertPoint = Pline.GetPoint2dAt(i);
+                IntPtr hPlineVertex = Lcad.PlineAddVer(lwpline, IntPtr.Zero, vertPoint.X, vertPoint.Y);
+                Lcad.PropPutFloat(hPlineVertex, idVertexBulge, Pline.GetBulgeAt(i));
+                Lcad.PropPutFloat(hPlineVertex, idVertexZ, Pline.Elevation);
             }
             // The polyline is closed off with PlineEnd before its colour, elevation and layer are
             // set.
@@ -214,7 +214,7 @@ namespace RC_Converter
             {
                 PolylineVertex3d vertex = (PolylineVertex3d)acTrans.GetObject(acObjId, OpenMode.ForRead);
                 IntPtr _vertex = Lcad.PlineAddVer(polyline3d, IntPtr.Zero, vertex.Position.X, vertex.Position.Y);
-                Lcad.PropPutFloat(_vertex, idSegmentZ, vertex.Position.Z);
+                Lcad.PropPutFloat(_vertex, idVertexZ, vertex.Position.Z);
             }
             Lcad.PlineEnd(polyline3d);
             Lcad.PropPutInt(polyline3d, idObjectColor, Pline.ColorIndex);
