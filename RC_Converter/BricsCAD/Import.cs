@@ -62,11 +62,11 @@ namespace RC_Converter
                     var acBlkTbl = acTrans.GetObject(acCurDb.BlockTableId, OpenMode.ForRead) as BlockTable;
                     var acBlkTblRec = acTrans.GetObject(acBlkTbl[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
 
-                    IntPtr hBlk = Lcad.BlockGetFirstEnt(hRpd);
-                    while (hBlk != IntPtr.Zero)
+                    IntPtr hEnt = Lcad.BlockGetFirstEnt(hRpd);
+                    while (hEnt != IntPtr.Zero)
                     {
                         // An unrecognised type falls through every branch and is skipped without notice.
-                        int type = Lcad.PropGetInt(hBlk, Lcad.LCP_OBJ_TYPE);
+                        int type = Lcad.PropGetInt(hEnt, Lcad.LCP_OBJ_TYPE);
 
                         // Any failure while importing one entity is swallowed, so one bad entity does not
                         // stop the rest of the file. Entities appended before the failure point stay in
@@ -74,27 +74,27 @@ namespace RC_Converter
                         try
                         {
                             if (type == Lcad.LC_OT_TEXT)
-                                ImportText(acCurDb, acBlkTblRec, acTrans, hBlk);
+                                ImportText(acCurDb, acBlkTblRec, acTrans, hEnt);
                             else if (type == Lcad.LC_OT_POINT)
-                                ImportPoint(acCurDb, acBlkTblRec, acTrans, hBlk);
+                                ImportPoint(acCurDb, acBlkTblRec, acTrans, hEnt);
                             else if (type == Lcad.LC_OT_LINE)
-                                ImportLine(acCurDb, acBlkTblRec, acTrans, hBlk);
+                                ImportLine(acCurDb, acBlkTblRec, acTrans, hEnt);
                             else if (type == Lcad.LC_OT_PLINE)
-                                ImportPline(acCurDb, acBlkTblRec, acTrans, hBlk);
+                                ImportPline(acCurDb, acBlkTblRec, acTrans, hEnt);
                             else if (type == Lcad.LC_OT_CIRCLE)
-                                ImportCircle(acCurDb, acBlkTblRec, acTrans, hBlk);
+                                ImportCircle(acCurDb, acBlkTblRec, acTrans, hEnt);
                             else if (type == Lcad.LC_OT_ARC)
-                                ImportArc(acCurDb, acBlkTblRec, acTrans, hBlk);
+                                ImportArc(acCurDb, acBlkTblRec, acTrans, hEnt);
                             else if (type == Lcad.LC_OT_RECTANGLE)
-                                ImportRectangle(acCurDb, acBlkTblRec, acTrans, hBlk);
+                                ImportRectangle(acCurDb, acBlkTblRec, acTrans, hEnt);
                             else if (type == Lcad.LC_OT_RPLAN)
-                                ImportRplan(acCurDb, acBlkTblRec, acTrans, hBlk);
+                                ImportRplan(acCurDb, acBlkTblRec, acTrans, hEnt);
                             else if (type == Lcad.LC_OT_FACE)
-                                ImportFace(acCurDb, acBlkTblRec, acTrans, hBlk);
+                                ImportFace(acCurDb, acBlkTblRec, acTrans, hEnt);
                         }
                         catch { }
 
-                        hBlk = Lcad.BlockGetNextEnt(hRpd, hBlk);
+                        hEnt = Lcad.BlockGetNextEnt(hRpd, hEnt);
                     }
 
                     // Commit comes before DeleteDrawing. All native reads are finished by this point.
